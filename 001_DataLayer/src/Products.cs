@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using Models;
@@ -123,7 +124,7 @@ namespace DataLayer
                 productTable.Columns.Add("CreatedByCustomerID");
                 productTable.Columns.Add("Action");
 
-                productTable.Rows.Add(null, product.SupplierID, Utils.EmptyString2DBNull(product.ProductIdManual), product.isImported ?? false, Utils.EmptyString2DBNull(product.ClonedFromProductIdManual), product.ParentProductID, product.StockParentProductID, product.UndersupplierID, Utils.EmptyString2DBNull(product.UndersupplierProductID), product.VisibleOnLinkNetwork, product.MinimumOrder, product.MinimumProductionOrder, product.DeliveryWeeksFrom, product.DeliveryWeeksTo, product.ImageName, Utils.EmptyString2DBNull(product.LinkToVideo), product.PiecesPerUnit, product.FixedUnits ?? false, product.UnitWeight, product.UnitHeight, product.UnitWidth, product.UnitDepth, product.UnitDiameter, product.UnitsPerCarton, product.CartonWeight, product.CartonHeight, product.CartonWidth, product.CartonDepth, product.UnitsOnPallet, product.CurrencyID, product.PrintPricesCurrencyID, product.VisibleDate, product.DiscontinuedDate, product.UpdateReminderDate, product.AllowOrderSketch, product.SketchPrice, product.AllowOrderSampleWithoutLogo, product.SampleWithoutLogoPrice, product.SampleWithoutLogoDeliveryDays, product.AllowOrderSampleWithLogo, product.SampleWithLogoPrice, product.SampleWithLogoDeliveryDays, product.InspectionFee, product.isInternalStockProduct ?? false, product.StockBalance, product.StockBalanceAlert, product.OnStockFromDate, product.NextShipmentDate, product.NextShipmentStockBalance, product.ProductNewEndDate, product.ProductFeaturedEndDate, product.ProductHotDealEndDate, product.ProductDiscountEndDate, product.ProductDiscountPercentage, product.ChristmasGiftEndDate, product.ExpressDeliveryEndDate, product.NewsEndDate, product.SpecialOffersEndDate, product.isIndexedBySearchEngines, product.ProductUnitID ?? 1, product.isExpressOrderEnabled ?? true, product.isTransportationFree ?? false, product.DisableTransportationCostCalculation ?? false, product.isTransportationHandlingCostFree ?? false, Utils.EmptyString2DBNull(product.TransportationOriginCountryCode), product.isVolumeItem ?? false, product.CreatedByUserID, product.isDeleted ?? 0, 0, product.DefaultLogoTypeID, product.DefaultLogoPositionID, product.DefaultLogoMaxAreaID, product.isMarketingProduct ?? false, Utils.EmptyString2DBNull(product.HSCode), product.WarehouseID, product.ProductionProductID, Utils.EmptyString2DBNull(product.SupplierFamilyCode), Utils.EmptyString2DBNull(product.SupplierProductBrand), Utils.EmptyString2DBNull(product.SupplierIntraCode), product.CountryOfOrigin, product.DisablePriceDropNotification ?? false, Utils.EmptyString2DBNull(product.BarCode), product.CreatedByCustomerID, "insert");
+                productTable.Rows.Add(null, product.SupplierID, Utils.EmptyString2DBNull(product.ProductIdManual), product.isImported ?? false, Utils.EmptyString2DBNull(product.ClonedFromProductIdManual), product.ParentProductID, product.StockParentProductID, product.UndersupplierID, Utils.EmptyString2DBNull(product.UndersupplierProductID), product.VisibleOnLinkNetwork, product.MinimumOrder, product.MinimumProductionOrder, product.DeliveryWeeksFrom, product.DeliveryWeeksTo, product.ImageName, Utils.EmptyString2DBNull(product.LinkToVideo), product.PiecesPerUnit, product.FixedUnits ?? false, product.UnitWeight, product.UnitHeight, product.UnitWidth, product.UnitDepth, product.UnitDiameter, product.UnitsPerCarton, product.CartonWeight, product.CartonHeight, product.CartonWidth, product.CartonDepth, product.UnitsOnPallet, product.CurrencyID, product.PrintPricesCurrencyID, product.VisibleDate, product.DiscontinuedDate, product.UpdateReminderDate, product.AllowOrderSketch, product.SketchPrice, product.AllowOrderSampleWithoutLogo, product.SampleWithoutLogoPrice, product.SampleWithoutLogoDeliveryDays, product.AllowOrderSampleWithLogo, product.SampleWithLogoPrice, product.SampleWithLogoDeliveryDays, product.InspectionFee, product.isInternalStockProduct ?? false, product.StockBalance, product.StockBalanceAlert, product.OnStockFromDate, product.NextShipmentDate, product.NextShipmentStockBalance, product.ProductNewEndDate, product.ProductFeaturedEndDate, product.ProductHotDealEndDate, product.ProductDiscountEndDate, product.ProductDiscountPercentage, product.ChristmasGiftEndDate, product.ExpressDeliveryEndDate, product.NewsEndDate, product.SpecialOffersEndDate, product.isIndexedBySearchEngines, product.ProductUnitID ?? 1, product.isExpressOrderEnabled ?? true, product.isTransportationFree ?? false, product.DisableTransportationCostCalculation ?? false, product.isTransportationHandlingCostFree ?? false, Utils.EmptyString2DBNull(product.TransportationOriginCountryCode), product.isVolumeItem ?? false, product.CreatedByUserID, product.isDeleted ?? false, 0, product.DefaultLogoTypeID, product.DefaultLogoPositionID, product.DefaultLogoMaxAreaID, product.isMarketingProduct ?? false, Utils.EmptyString2DBNull(product.HSCode), product.WarehouseID, product.ProductionProductID, Utils.EmptyString2DBNull(product.SupplierFamilyCode), Utils.EmptyString2DBNull(product.SupplierProductBrand), Utils.EmptyString2DBNull(product.SupplierIntraCode), product.CountryOfOrigin, product.DisablePriceDropNotification ?? false, Utils.EmptyString2DBNull(product.BarCode), product.CreatedByCustomerID, "insert");
                 SqlParameter productParam = command.Parameters.AddWithValue(@"ProductTableParameter", productTable);
                 productParam.SqlDbType = SqlDbType.Structured;
 
@@ -957,6 +958,53 @@ namespace DataLayer
             }
 
             return productID;
+        }
+        /// <summary>
+        /// Maps download rows (ProductDownloadID, URL); with translations, the translation rows
+        /// whose ObjectID is the row's ProductDownloadID are attached.
+        /// </summary>
+        public List<ProductDownload> ProcessProductDownloads(IEnumerable<DataRow> rows, IEnumerable<DataRow> rowsTranslations, string languageCode, bool translations)
+        {
+            List<ProductDownload> lstDownloads = new List<ProductDownload>();
+            foreach (DataRow dr in rows)
+            {
+                ProductDownload objDownload = new ProductDownload() { URL = dr["URL"].ToString() };
+                if (translations && rowsTranslations != null)
+                {
+                    objDownload.Translations = new Translations().ProcessDataRows(rowsTranslations.Where(x => x["ObjectID"].Equals(dr["ProductDownloadID"]) && (languageCode == null || x["LanguageCode"].ToString() == languageCode)));
+                }
+                lstDownloads.Add(objDownload);
+            }
+            return lstDownloads;
+        }
+
+        /// <summary>
+        /// The id behind a sheet value: Key "S" a supplier, "C" a currency by code, "U" a product
+        /// unit, "UI" the user of a supplier. 0 when nothing matches.
+        /// </summary>
+        public int GetIdforValues(string Name, string Key, int CustomerId)
+        {
+            int Result = 0;
+            var Conn = OpenConnection();
+            try
+            {
+                var command = Conn.CreateCommand();
+                command.CommandType = CommandType.StoredProcedure;
+                command.CommandText = "[dbo].[GetIdforValues]";
+                command.Parameters.Add(new SqlParameter("Name", Name));
+                command.Parameters.Add(new SqlParameter("Key", Key));
+                command.Parameters.Add(new SqlParameter("CustomerId", CustomerId));
+                Result = Convert.ToInt32(command.ExecuteScalar());
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+            finally
+            {
+                CloseConnection(Conn);
+            }
+            return Result;
         }
         #endregion
     }

@@ -16,7 +16,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Web;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using System.Web.Http.ModelBinding;
 
 namespace WebService.Controllers
