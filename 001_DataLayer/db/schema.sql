@@ -161,6 +161,40 @@ CREATE TABLE IF NOT EXISTS CampaignProducts (
     CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
+-- Payments, shopping carts and promo codes ------------------------------------------------
+
+CREATE TABLE IF NOT EXISTS PaymentInformation (
+    PaymentID INT AUTO_INCREMENT PRIMARY KEY,
+    OrderId VARCHAR(100), TransactionCode VARCHAR(50), Plan VARCHAR(100), TransactionCurrency VARCHAR(10),
+    ClientCode VARCHAR(100), MerchantTransactionID VARCHAR(100), mmp_Transaction VARCHAR(100), Custacc VARCHAR(100),
+    PGBankCode VARCHAR(50), TransactionDate DATETIME, AtomTransactionId VARCHAR(100), f_code VARCHAR(20),
+    Amount DECIMAL(18,2), Surcharge DECIMAL(18,2), BankName VARCHAR(100), BankTransactionId VARCHAR(100),
+    AuthStatus VARCHAR(50), TransactionStatus VARCHAR(50), TransactionMode VARCHAR(50), TransactionMessage VARCHAR(1000)
+);
+
+CREATE TABLE IF NOT EXISTS ShoppingCartItems (
+    ShoppingCartItemID INT AUTO_INCREMENT PRIMARY KEY,
+    ShoppingCartID VARCHAR(100) NOT NULL,
+    ProductID INT,
+    Quantity INT NOT NULL,
+    UnitPrice DECIMAL(18,2) NOT NULL
+);
+
+CREATE TABLE IF NOT EXISTS PromoCodes (
+    PromoCode VARCHAR(50) PRIMARY KEY,
+    DiscountPercentage DECIMAL(5,2) NOT NULL,
+    IsActive BOOLEAN NOT NULL DEFAULT TRUE,
+    ValidTo DATETIME
+);
+
+-- The settings of the penny-drop (bank account) verification services.
+CREATE TABLE IF NOT EXISTS PennyDropServices (
+    ServiceID INT AUTO_INCREMENT PRIMARY KEY,
+    ServiceName VARCHAR(100) NOT NULL,
+    ServiceURL VARCHAR(500),
+    IsActive BOOLEAN NOT NULL DEFAULT TRUE
+);
+
 DELIMITER //
 
 -- OTPs: a new code replaces the earlier one of the same kind for that user (or user name) ----
@@ -279,6 +313,53 @@ BEGIN
     INSERT INTO UserBudgetTransactions (UserID, CurrencyID, AmountCredit, TransactionDate, Spent, AssignedUserID, IsActive, Balance, AmountDebit)
     VALUES (UserID, CurrencyID, AmountCredit, TransactionDate, Spent, AssignedUserID, IsActive, Balance, AmountDebit);
     SET ReturnVal = 0;
+END //
+
+-- Payments ----------------------------------------------------------------------------------
+
+-- Records a gateway payment; a transaction id that is already recorded is refused with a message.
+CREATE OR REPLACE PROCEDURE InsertPaymentInformation(IN OrderId VARCHAR(100), IN TransactionCode VARCHAR(50), IN plan VARCHAR(100),
+    IN TransactionCurrency VARCHAR(10), IN ClientCode VARCHAR(100), IN MerchantTransactionID VARCHAR(100), IN mmp_Transaction VARCHAR(100),
+    IN Custacc VARCHAR(100), IN PGBankCode VARCHAR(50), IN TransactionDate DATETIME, IN AtomTransactionId VARCHAR(100), IN f_code VARCHAR(20),
+    IN Amount DECIMAL(18,2), IN Surcharge DECIMAL(18,2), IN BankName VARCHAR(100), IN BankTransactionId VARCHAR(100), IN AuthStatus VARCHAR(50),
+    IN TransactionStatus VARCHAR(50), IN TransactionMode VARCHAR(50), IN TransactionMessage VARCHAR(1000), OUT ErrorMessage VARCHAR(1000))
+BEGIN
+    IF MerchantTransactionID IS NOT NULL AND EXISTS (SELECT 1 FROM PaymentInformation p WHERE p.MerchantTransactionID = MerchantTransactionID) THEN
+        SET ErrorMessage = 'This transaction is already recorded.';
+    ELSE
+        SET ErrorMessage = NULL;
+        INSERT INTO PaymentInformation (OrderId, TransactionCode, Plan, TransactionCurrency, ClientCode, MerchantTransactionID, mmp_Transaction,
+            Custacc, PGBankCode, TransactionDate, AtomTransactionId, f_code, Amount, Surcharge, BankName, BankTransactionId, AuthStatus,
+            TransactionStatus, TransactionMode, TransactionMessage)
+        VALUES (OrderId, TransactionCode, plan, TransactionCurrency, ClientCode, MerchantTransactionID, mmp_Transaction,
+            Custacc, PGBankCode, TransactionDate, AtomTransactionId, f_code, Amount, Surcharge, BankName, BankTransactionId, AuthStatus,
+            TransactionStatus, TransactionMode, TransactionMessage);
+    END IF;
+END //
+
+-- The gateway's status code (f_code) of the order's latest payment, found by order id or client code.
+CREATE OR REPLACE PROCEDURE uspgetpaymentstaussp(IN OrderId VARCHAR(100))
+BEGIN
+    SELECT p.f_code FROM PaymentInformation p WHERE p.OrderId = OrderId OR p.ClientCode = OrderId ORDER BY p.PaymentID DESC LIMIT 1;
+END //
+
+CREATE OR REPLACE PROCEDURE GetShoppingCartbasedPrice(IN ShoppingCartID VARCHAR(100))
+BEGIN
+    SELECT SUM(i.Quantity * i.UnitPrice) FROM ShoppingCartItems i WHERE i.ShoppingCartID = ShoppingCartID;
+END //
+
+-- The cart's price less the discount of an active promo code that has not run out.
+CREATE OR REPLACE PROCEDURE GetFeeAfterPromoCode(IN ShoppingCartID VARCHAR(100), IN PromoCode VARCHAR(50))
+BEGIN
+    DECLARE discount DECIMAL(5,2) DEFAULT 0;
+    SELECT COALESCE(MAX(c.DiscountPercentage), 0) INTO discount FROM PromoCodes c
+    WHERE c.PromoCode = PromoCode AND c.IsActive AND (c.ValidTo IS NULL OR c.ValidTo >= NOW());
+    SELECT ROUND(SUM(i.Quantity * i.UnitPrice) * (100 - discount) / 100, 2) FROM ShoppingCartItems i WHERE i.ShoppingCartID = ShoppingCartID;
+END //
+
+CREATE OR REPLACE PROCEDURE GetServiceForPennyDrop()
+BEGIN
+    SELECT s.ServiceID, s.ServiceName, s.ServiceURL, s.IsActive FROM PennyDropServices s WHERE s.IsActive ORDER BY s.ServiceID;
 END //
 
 DELIMITER ;

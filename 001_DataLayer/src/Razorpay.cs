@@ -138,9 +138,8 @@ namespace DataLayer
                 // Size must be set for a string output parameter or SqlClient rejects the command;
                 // 32000 bounds the message length.
                 command.Parameters[command.Parameters.Count - 1].Size = 32000;
-                // Output parameter values are only filled once the reader is closed, so while it
-                // is open the check below may still see the initial value.
-                result = command.ExecuteReader();
+                // The rows written; the output parameter is filled once the command has completed.
+                result = command.ExecuteNonQuery();
                 // A null Value would throw here; any non-empty message marks the insert as failed.
                 if(!String.IsNullOrEmpty(command.Parameters[command.Parameters.Count - 1].Value.ToString()))
                 {
@@ -153,7 +152,34 @@ namespace DataLayer
             }
             finally
             {
-                // Closing the connection also leaves any returned reader unusable by the caller.
+                CloseConnection(Conn);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The price of the shopping cart identified by OrderIdBralaLin less the discount of the
+        /// promo code in PromoCode; empty string when no price is returned.
+        /// </summary>
+        public string GetFeeAfterPromoCode(PaymentExt ObjPaymentExt)
+        {
+            var Conn = OpenConnection();
+            string result = string.Empty;
+            try
+            {
+                var command = Conn.CreateCommand();
+                command.CommandType = CommandType.StoredProcedure;
+                command.CommandText = "[dbo].[GetFeeAfterPromoCode]";
+                command.Parameters.Add(new SqlParameter("@ShoppingCartID", ObjPaymentExt.OrderIdBralaLin));
+                command.Parameters.Add(new SqlParameter("@PromoCode", ObjPaymentExt.PromoCode));
+                result = Convert.ToString(command.ExecuteScalar());
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+            finally
+            {
                 CloseConnection(Conn);
             }
             return result;

@@ -43,7 +43,7 @@ namespace WebService.Controllers
             PaymentResponse resp = new PaymentResponse();
             try
             {
-                object i_RetVal = PaymentInfoInsert(req);
+                object i_RetVal = new DataLayer.Razorpay().PaymentInfoInsert(req);
                 if (i_RetVal != null)
                 {
                     if (Convert.ToInt16(i_RetVal) > 0)
@@ -100,7 +100,7 @@ namespace WebService.Controllers
             try
             {
 
-                sResult = GetFeeAfterPromoCode(req);
+                sResult = new DataLayer.Razorpay().GetFeeAfterPromoCode(req);
 
             }
             catch (Exception ex)
@@ -244,6 +244,7 @@ namespace WebService.Controllers
                                 PaymentRequest paymentRequest = new PaymentRequest();
                                 paymentRequest.OrderId = OrderId;
                                 paymentRequest.Razorpay_PaymentId = paymentId;
+                                RazorpayPostPayment(paymentRequest);
 
                             }
                         }
@@ -269,7 +270,7 @@ namespace WebService.Controllers
         public string VerifyPaymentStatus(string ReferenceNumber)
         {
             string RPAYRefNumber = string.Empty;
-            RPAYRefNumber = VerifyPaymentStatus(ReferenceNumber);
+            RPAYRefNumber = new DataLayer.Razorpay().VerifyPaymentStatus(ReferenceNumber);
 
 
             return RPAYRefNumber;
