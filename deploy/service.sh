@@ -39,7 +39,9 @@ SQL
 
 start_web() {
     stop_web
-    mkdir -p "$RUN_DIR"/logs
+    mkdir -p "$RUN_DIR"/logs "$RUN_DIR"/mail "$RUN_DIR"/sms "$RUN_DIR"/files
+    nohup python3 "$top/stubs/sms_gateway.py" "$SMS_GATEWAY_PORT" "$RUN_DIR/sms/messages.log" > "$RUN_DIR/logs/sms.log" 2>&1 &
+    echo $! > "$RUN_DIR/sms.pid"
     nohup fastcgi-mono-server4 /applications=/:"$top/002_WebServiceControllers" \
         /socket=tcp:127.0.0.1:"$FASTCGI_PORT" > "$RUN_DIR/logs/fastcgi.log" 2>&1 &
     echo $! > "$RUN_DIR/fastcgi.pid"
@@ -56,8 +58,10 @@ start_web() {
 
 stop_web() {
     [ -f "$RUN_DIR/nginx.pid" ] && nginx -c "$RUN_DIR/nginx.conf" -s stop 2>/dev/null || true
-    [ -f "$RUN_DIR/fastcgi.pid" ] && kill "$(cat "$RUN_DIR/fastcgi.pid")" 2>/dev/null || true
-    rm -f "$RUN_DIR/fastcgi.pid" "$RUN_DIR/nginx.pid"
+    for service in fastcgi sms; do
+        [ -f "$RUN_DIR/$service.pid" ] && kill "$(cat "$RUN_DIR/$service.pid")" 2>/dev/null || true
+    done
+    rm -f "$RUN_DIR/fastcgi.pid" "$RUN_DIR/sms.pid" "$RUN_DIR/nginx.pid"
 }
 
 case "${1:-start}" in

@@ -152,6 +152,42 @@ CREATE TABLE IF NOT EXISTS ProductCustomers (
 
 -- Campaigns, rewards and the products of a campaign ---------------------------------------
 
+CREATE TABLE IF NOT EXISTS Campaigns (
+    CampaignId INT AUTO_INCREMENT PRIMARY KEY,
+    CampaignName VARCHAR(200) NOT NULL,
+    CampaignDesc VARCHAR(1000),
+    ValidFrom DATETIME,
+    ValidTo DATETIME,
+    IsActive BOOLEAN NOT NULL DEFAULT TRUE,
+    CreatedBy INT,
+    Icon VARCHAR(200),
+    UnitRate DECIMAL(18,2) NOT NULL DEFAULT 0,
+    ProductType VARCHAR(100),
+    Product VARCHAR(200),
+    CampaignPoint INT NOT NULL DEFAULT 0,
+    Aprovel VARCHAR(50),
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- Reward points: a ledger of points given (IsPointAdd) or taken for a user on a campaign; rows of
+-- a campaign's batch may name a user by e-mail or user name only.
+CREATE TABLE IF NOT EXISTS Rewards (
+    RewardId INT AUTO_INCREMENT PRIMARY KEY,
+    UserId INT,
+    CampaignId INT NOT NULL,
+    RewardPoints INT NOT NULL,
+    ExpiryDate DATETIME,
+    IsActive BOOLEAN NOT NULL DEFAULT TRUE,
+    Description VARCHAR(500),
+    Action VARCHAR(50),
+    IsPointAdd BOOLEAN NOT NULL DEFAULT TRUE,
+    Email VARCHAR(200),
+    UserName VARCHAR(200),
+    CustomerID INT,
+    Status VARCHAR(50),
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
 CREATE TABLE IF NOT EXISTS CampaignProducts (
     CampaignProductId INT AUTO_INCREMENT PRIMARY KEY,
     CampaignId INT NOT NULL,
@@ -193,6 +229,64 @@ CREATE TABLE IF NOT EXISTS PennyDropServices (
     ServiceName VARCHAR(100) NOT NULL,
     ServiceURL VARCHAR(500),
     IsActive BOOLEAN NOT NULL DEFAULT TRUE
+);
+
+CREATE TABLE IF NOT EXISTS RatioMaster (
+    RatioMasterId INT PRIMARY KEY,
+    Name VARCHAR(100) NOT NULL
+);
+INSERT IGNORE INTO RatioMaster (RatioMasterId, Name) VALUES (1, '0 - 500'), (2, '501 - 1000'), (3, '1001 - 5000'), (4, 'Above 5000');
+
+-- Banner and billboard requests, with their master data.
+CREATE TABLE IF NOT EXISTS BillBoards (
+    BillBoardId INT PRIMARY KEY,
+    Name VARCHAR(100) NOT NULL
+);
+INSERT IGNORE INTO BillBoards (BillBoardId, Name) VALUES (1, 'Digital products'), (2, 'Physical products'), (3, 'Merchandise');
+
+CREATE TABLE IF NOT EXISTS Banners (
+    BannerId INT PRIMARY KEY,
+    Name VARCHAR(100) NOT NULL
+);
+INSERT IGNORE INTO Banners (BannerId, Name) VALUES (1, 'Home page'), (2, 'Campaign page');
+
+CREATE TABLE IF NOT EXISTS BannerInfo (
+    BannerInfoId INT AUTO_INCREMENT PRIMARY KEY,
+    Salutation VARCHAR(500),
+    FirstName VARCHAR(500),
+    LastName VARCHAR(500),
+    CompanyName VARCHAR(500),
+    Department VARCHAR(500),
+    CompanyEmail VARCHAR(500),
+    Mobile VARCHAR(500),
+    Product1 VARCHAR(500),
+    Quantity1 INT,
+    Product2 VARCHAR(500),
+    Quantity2 INT,
+    Product3 VARCHAR(500),
+    Quantity3 INT,
+    Product4 VARCHAR(500),
+    Quantity4 INT,
+    Product5 VARCHAR(500),
+    Quantity5 INT,
+    LogoType VARCHAR(500),
+    RequiredBy VARCHAR(500),
+    DeliveryType VARCHAR(500),
+    DigitalProducts VARCHAR(500),
+    PhysicalProducts VARCHAR(500),
+    Merchandise_CompanyLogo VARCHAR(500),
+    WhiteLabelling_Program VARCHAR(500),
+    AnnualBudget VARCHAR(500),
+    Target_Audience VARCHAR(500),
+    BrandName VARCHAR(500),
+    ModelNo VARCHAR(500),
+    Quantity INT,
+    Target_Price VARCHAR(500),
+    BillBoardId INT,
+    BannerId INT,
+    DigitalProductName VARCHAR(500),
+    PhysicalProductName VARCHAR(500),
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
 DELIMITER //
@@ -360,6 +454,237 @@ END //
 CREATE OR REPLACE PROCEDURE GetServiceForPennyDrop()
 BEGIN
     SELECT s.ServiceID, s.ServiceName, s.ServiceURL, s.IsActive FROM PennyDropServices s WHERE s.IsActive ORDER BY s.ServiceID;
+END //
+
+-- Users -------------------------------------------------------------------------------------
+
+CREATE OR REPLACE PROCEDURE IsUsernameCustomerPairUnique(IN UserName VARCHAR(200), IN CustomerID INT)
+BEGIN
+    SELECT COUNT(*) FROM Users u WHERE u.UserName = UserName AND u.CustomerID = CustomerID AND NOT u.isDeleted;
+END //
+
+-- Stores a user; with a campaign, the user's reward points go on it. Returns the new UserID.
+CREATE OR REPLACE PROCEDURE CreateUser(IN CustomerID INT,
+    IN UserName VARCHAR(300),
+    IN Name VARCHAR(300),
+    IN FirstName VARCHAR(300),
+    IN LastName VARCHAR(300),
+    IN Password VARCHAR(300),
+    IN Department VARCHAR(300),
+    IN JobPosition VARCHAR(300),
+    IN RoleCode VARCHAR(300),
+    IN WorkSite VARCHAR(300),
+    IN CurrencyID INT,
+    IN LanguageID INT,
+    IN CompanyName VARCHAR(300),
+    IN PhoneNumber VARCHAR(300),
+    IN Email VARCHAR(300),
+    IN EmailForInvoices VARCHAR(300),
+    IN Address VARCHAR(300),
+    IN Address2 VARCHAR(300),
+    IN Address3 VARCHAR(300),
+    IN City VARCHAR(300),
+    IN PostalCode VARCHAR(300),
+    IN Country VARCHAR(300),
+    IN isSameAsInvoiceAddress BOOLEAN,
+    IN DeliveryCompanyName VARCHAR(300),
+    IN DeliveryPhoneNumber VARCHAR(300),
+    IN DeliveryAddress VARCHAR(300),
+    IN DeliveryAddress2 VARCHAR(300),
+    IN DeliveryAddress3 VARCHAR(300),
+    IN DeliveryCity VARCHAR(300),
+    IN DeliveryCountry VARCHAR(300),
+    IN DeliveryEmail VARCHAR(300),
+    IN DeliveryContactPerson VARCHAR(300),
+    IN DeliveryPostalCode VARCHAR(300),
+    IN DeliveryInstructions VARCHAR(500),
+    IN VAT VARCHAR(300),
+    IN PanNumer VARCHAR(300),
+    IN Comment VARCHAR(1000),
+    IN IsRequireUsersApproved BOOLEAN,
+    IN isDeleted BOOLEAN,
+    IN PaymentByCard BOOLEAN,
+    IN PaymentByInvoice BOOLEAN,
+    IN DiscountPercentage DOUBLE,
+    IN EANNumber VARCHAR(300),
+    IN FirstLogin BOOLEAN,
+    IN UserType VARCHAR(300),
+    IN DomainName VARCHAR(300),
+    IN SupplierID INT,
+    IN UndersupplierID INT,
+    IN KYCStatus BOOLEAN,
+    IN RewardPoints DECIMAL(18,2), IN CampaignId INT)
+BEGIN
+    DECLARE newUserId INT;
+    INSERT INTO Users (CustomerID, UserName, Name, FirstName, LastName, Password, Department, JobPosition, RoleCode, WorkSite, CurrencyID, LanguageID, CompanyName, PhoneNumber, Email, EmailForInvoices, Address, Address2, Address3, City, PostalCode, Country, isSameAsInvoiceAddress, DeliveryCompanyName, DeliveryPhoneNumber, DeliveryAddress, DeliveryAddress2, DeliveryAddress3, DeliveryCity, DeliveryCountry, DeliveryEmail, DeliveryContactPerson, DeliveryPostalCode, DeliveryInstructions, VAT, PanNumer, Comment, IsRequireUsersApproved, isDeleted, PaymentByCard, PaymentByInvoice, DiscountPercentage, EANNumber, FirstLogin, UserType, DomainName, SupplierID, UndersupplierID, KYCStatus)
+    VALUES (CustomerID, UserName, Name, FirstName, LastName, Password, Department, JobPosition, RoleCode, WorkSite, CurrencyID, LanguageID, CompanyName, PhoneNumber, Email, EmailForInvoices, Address, Address2, Address3, City, PostalCode, Country, isSameAsInvoiceAddress, DeliveryCompanyName, DeliveryPhoneNumber, DeliveryAddress, DeliveryAddress2, DeliveryAddress3, DeliveryCity, DeliveryCountry, DeliveryEmail, DeliveryContactPerson, DeliveryPostalCode, DeliveryInstructions, VAT, PanNumer, Comment, IsRequireUsersApproved, isDeleted, PaymentByCard, PaymentByInvoice, DiscountPercentage, EANNumber, FirstLogin, UserType, DomainName, SupplierID, UndersupplierID, KYCStatus);
+    SET newUserId = LAST_INSERT_ID();
+    IF CampaignId IS NOT NULL AND RewardPoints > 0 THEN
+        INSERT INTO Rewards (UserId, CampaignId, RewardPoints, ExpiryDate, IsActive, Description, Action, IsPointAdd, Email, UserName, CustomerID, Status)
+        SELECT newUserId, c.CampaignId, RewardPoints, c.ValidTo, TRUE, 'Bulk user creation', 'Add', TRUE, Email, UserName, CustomerID, 'Approved'
+        FROM Campaigns c WHERE c.CampaignId = CampaignId;
+    END IF;
+    SELECT newUserId;
+END //
+
+-- Campaigns ---------------------------------------------------------------------------------
+
+CREATE OR REPLACE PROCEDURE AddCampaign(IN CampaignName VARCHAR(200), IN CampaignDesc VARCHAR(1000), IN validFrom DATETIME, IN validTo DATETIME,
+    IN IsActive BOOLEAN, IN CreatedBy INT, IN Icon VARCHAR(200), IN UnitRate DECIMAL(18,2), IN ProductType VARCHAR(100), IN Product VARCHAR(200),
+    IN CampaignPoint INT, IN Aprovel VARCHAR(50))
+BEGIN
+    INSERT INTO Campaigns (CampaignName, CampaignDesc, ValidFrom, ValidTo, IsActive, CreatedBy, Icon, UnitRate, ProductType, Product, CampaignPoint, Aprovel)
+    VALUES (CampaignName, CampaignDesc, validFrom, validTo, IsActive, CreatedBy, Icon, COALESCE(UnitRate, 0), ProductType, Product, COALESCE(CampaignPoint, 0), Aprovel);
+    SELECT LAST_INSERT_ID();
+END //
+
+-- Returns 1 when the campaign exists (and is updated), else 0.
+CREATE OR REPLACE PROCEDURE UpdateCampaign(IN CampaignName VARCHAR(200), IN CampaignDesc VARCHAR(1000), IN validFrom DATETIME, IN validTo DATETIME,
+    IN IsActive BOOLEAN, IN CampaignId INT, IN CreatedBy INT, IN Icon VARCHAR(200), IN UnitRate DECIMAL(18,2), IN ProductType VARCHAR(100),
+    IN Product VARCHAR(200), IN CampaignPoint INT, IN Aprovel VARCHAR(50))
+BEGIN
+    UPDATE Campaigns c SET c.CampaignName = CampaignName, c.CampaignDesc = CampaignDesc, c.ValidFrom = validFrom, c.ValidTo = validTo,
+        c.IsActive = IsActive, c.CreatedBy = CreatedBy, c.Icon = Icon, c.UnitRate = COALESCE(UnitRate, 0), c.ProductType = ProductType,
+        c.Product = Product, c.CampaignPoint = COALESCE(CampaignPoint, 0), c.Aprovel = Aprovel
+    WHERE c.CampaignId = CampaignId;
+    SELECT COUNT(*) FROM Campaigns c WHERE c.CampaignId = CampaignId;
+END //
+
+-- A page (PageIndex from 1) of the campaigns, newest first; with IsProductMap only those that have products.
+CREATE OR REPLACE PROCEDURE GetCampaigns(IN PageSize INT, IN PageIndex INT, IN IsProductMap BOOLEAN)
+BEGIN
+    DECLARE skipped INT DEFAULT (GREATEST(PageIndex, 1) - 1) * PageSize;
+    SELECT c.CampaignName, c.CampaignDesc, c.ValidFrom, c.ValidTo, c.IsActive, c.CampaignId, c.Icon, c.UnitRate, c.ProductType, c.Product, c.CampaignPoint, c.Aprovel
+    FROM Campaigns c
+    WHERE NOT IsProductMap OR EXISTS (SELECT 1 FROM CampaignProducts cp WHERE cp.CampaignId = c.CampaignId AND NOT cp.IsExcluded)
+    ORDER BY c.CampaignId DESC LIMIT skipped, PageSize;
+END //
+
+CREATE OR REPLACE PROCEDURE GetCampaignId(IN CampaignId INT)
+BEGIN
+    SELECT c.CampaignName, c.CampaignDesc, c.ValidFrom, c.ValidTo, c.IsActive, c.CampaignId, c.Icon, c.UnitRate, c.ProductType, c.Product, c.CampaignPoint, c.Aprovel
+    FROM Campaigns c WHERE c.CampaignId = CampaignId;
+END //
+
+-- Rewards ---------------------------------------------------------------------------------
+
+CREATE OR REPLACE PROCEDURE AddRewards(IN UserId INT, IN RewardPoints INT, IN CampaignId INT, IN ExpairyDate DATETIME, IN Active BOOLEAN,
+    IN `Desc` VARCHAR(500), IN Action VARCHAR(50), IN IsPointAdd BOOLEAN, IN Email VARCHAR(200), IN UserName VARCHAR(200))
+BEGIN
+    INSERT INTO Rewards (UserId, CampaignId, RewardPoints, ExpiryDate, IsActive, Description, Action, IsPointAdd, Email, UserName, CustomerID, Status)
+    SELECT UserId, CampaignId, RewardPoints, ExpairyDate, COALESCE(Active, TRUE), `Desc`, Action, COALESCE(IsPointAdd, TRUE), Email, UserName,
+        (SELECT u.CustomerID FROM Users u WHERE u.UserID = UserId), 'Approved';
+    SELECT LAST_INSERT_ID();
+END //
+
+CREATE OR REPLACE PROCEDURE AddExtraReward(IN UserId INT, IN RewardPoints INT, IN CampaignId INT, IN ExpairyDate DATETIME, IN Active BOOLEAN,
+    IN `Desc` VARCHAR(500), IN Action VARCHAR(50), IN IsPointAdd BOOLEAN)
+BEGIN
+    INSERT INTO Rewards (UserId, CampaignId, RewardPoints, ExpiryDate, IsActive, Description, Action, IsPointAdd, Email, UserName, CustomerID, Status)
+    SELECT UserId, CampaignId, RewardPoints, ExpairyDate, COALESCE(Active, TRUE), `Desc`, Action, COALESCE(IsPointAdd, TRUE), u.Email, u.UserName, u.CustomerID, 'Approved'
+    FROM (SELECT 1) one LEFT JOIN Users u ON u.UserID = UserId;
+    SELECT LAST_INSERT_ID();
+END //
+
+-- One row of a campaign's batch: the user is found by user name (or e-mail) on the customer.
+CREATE OR REPLACE PROCEDURE AddRewardscampaign(IN RewardPoints INT, IN CampaignId INT, IN ExpairyDate DATETIME, IN Active BOOLEAN,
+    IN Email VARCHAR(200), IN UserName VARCHAR(200), IN CustomerID INT, OUT ReturnVal INT)
+BEGIN
+    INSERT INTO Rewards (UserId, CampaignId, RewardPoints, ExpiryDate, IsActive, Description, Action, IsPointAdd, Email, UserName, CustomerID, Status)
+    SELECT (SELECT MIN(u.UserID) FROM Users u WHERE u.CustomerID = CustomerID AND (u.UserName = UserName OR u.Email = Email)),
+        CampaignId, RewardPoints, ExpairyDate, COALESCE(Active, TRUE), 'Campaign reward', 'Add', TRUE, Email, UserName, CustomerID, 'Approved';
+    SET ReturnVal = 0;
+    SELECT LAST_INSERT_ID();
+END //
+
+CREATE OR REPLACE PROCEDURE GetRewardPointsCampaign(IN CampaignId INT)
+BEGIN
+    SELECT r.CampaignId, r.RewardPoints AS InitialPoint, r.Description, r.ExpiryDate, r.Email, r.UserName, r.IsActive
+    FROM Rewards r WHERE r.CampaignId = CampaignId AND r.IsPointAdd ORDER BY r.RewardId;
+END //
+
+-- A user's balance per campaign: points given less points taken.
+CREATE OR REPLACE PROCEDURE GetMappedRewardList(IN PageSize INT, IN PageIndex INT, IN UserId INT)
+BEGIN
+    DECLARE skipped INT DEFAULT (GREATEST(PageIndex, 1) - 1) * PageSize;
+    SELECT SUM(CASE WHEN r.IsPointAdd THEN r.RewardPoints ELSE -r.RewardPoints END) AS BalancePoints, c.CampaignDesc,
+        MAX(r.ExpiryDate) AS RewardExpiredDate, c.ValidFrom AS CampaignExpiredFrom, c.ValidTo AS CampaignExpiredTo, c.CampaignId,
+        r.UserId AS UserID, c.CampaignName, c.Aprovel
+    FROM Rewards r JOIN Campaigns c ON c.CampaignId = r.CampaignId
+    WHERE r.UserId = UserId AND r.IsActive
+    GROUP BY c.CampaignId, r.UserId ORDER BY c.CampaignId DESC LIMIT skipped, PageSize;
+END //
+
+CREATE OR REPLACE PROCEDURE UserCampaign(IN UserId INT)
+BEGIN
+    SELECT SUM(CASE WHEN r.IsPointAdd THEN r.RewardPoints ELSE -r.RewardPoints END) AS BalancePoints, c.CampaignDesc,
+        MAX(r.ExpiryDate) AS RewardExpiredDate, c.ValidFrom AS CampaignExpiredFrom, c.ValidTo AS CampaignExpiredTo, c.CampaignId,
+        r.UserId AS UserID, c.CampaignName, MAX(r.RewardId) AS RewardId, c.Icon, MAX(r.Status) AS Status
+    FROM Rewards r JOIN Campaigns c ON c.CampaignId = r.CampaignId
+    WHERE r.UserId = UserId AND r.IsActive
+    GROUP BY c.CampaignId, r.UserId ORDER BY c.CampaignId DESC;
+END //
+
+-- Campaign products: a product is linked once; a user's exclusion is a row of its own --------
+
+CREATE OR REPLACE PROCEDURE AddCampaignProduct(IN ProductId INT, IN CampaignId INT, IN UserId INT)
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM CampaignProducts cp WHERE cp.ProductId = ProductId AND cp.CampaignId = CampaignId AND NOT cp.IsExcluded) THEN
+        INSERT INTO CampaignProducts (CampaignId, ProductId, UserId) VALUES (CampaignId, ProductId, UserId);
+    END IF;
+    SELECT MIN(cp.CampaignProductId) FROM CampaignProducts cp WHERE cp.ProductId = ProductId AND cp.CampaignId = CampaignId AND NOT cp.IsExcluded;
+END //
+
+CREATE OR REPLACE PROCEDURE DeleteCampaignProduct(IN ProductId INT, IN CampaignId INT, IN UserId INT)
+BEGIN
+    DELETE cp FROM CampaignProducts cp WHERE cp.ProductId = ProductId AND cp.CampaignId = CampaignId;
+    SELECT ROW_COUNT();
+END //
+
+CREATE OR REPLACE PROCEDURE ExcludeCampaignProduct(IN ProductId INT, IN CampaignId INT, IN UserId INT)
+BEGIN
+    INSERT INTO CampaignProducts (CampaignId, ProductId, UserId, IsExcluded) VALUES (CampaignId, ProductId, UserId, TRUE);
+    SELECT LAST_INSERT_ID();
+END //
+
+-- A page of the campaigns with the number of their products that the user has not excluded.
+CREATE OR REPLACE PROCEDURE CampaignProductList(IN PageSize INT, IN PageIndex INT, IN UserId INT)
+BEGIN
+    DECLARE skipped INT DEFAULT (GREATEST(PageIndex, 1) - 1) * PageSize;
+    SELECT c.CampaignDesc, c.ValidFrom, c.ValidTo, c.CampaignId, c.CampaignName,
+        (SELECT COUNT(DISTINCT cp.ProductId) FROM CampaignProducts cp WHERE cp.CampaignId = c.CampaignId AND NOT cp.IsExcluded
+            AND NOT EXISTS (SELECT 1 FROM CampaignProducts x WHERE x.CampaignId = cp.CampaignId AND x.ProductId = cp.ProductId AND x.IsExcluded AND x.UserId = UserId)) AS ProductCount,
+        c.Icon, c.UnitRate, c.ProductType, c.Product, c.CampaignPoint, c.Aprovel, (SELECT COUNT(*) FROM Campaigns) AS TotalCount
+    FROM Campaigns c ORDER BY c.CampaignId DESC LIMIT skipped, PageSize;
+END //
+
+CREATE OR REPLACE PROCEDURE GetPriceRangeList()
+BEGIN
+    SELECT r.RatioMasterId, r.Name FROM RatioMaster r ORDER BY r.RatioMasterId;
+END //
+
+-- Banners -------------------------------------------------------------------------------------
+
+CREATE OR REPLACE PROCEDURE CreateBanner(IN Salutation VARCHAR(500), IN FirstName VARCHAR(500), IN LastName VARCHAR(500), IN CompanyName VARCHAR(500), IN Department VARCHAR(500), IN CompanyEmail VARCHAR(500), IN Mobile VARCHAR(500), IN Product1 VARCHAR(500), IN Quantity1 INT, IN Product2 VARCHAR(500), IN Quantity2 INT, IN Product3 VARCHAR(500), IN Quantity3 INT, IN Product4 VARCHAR(500), IN Quantity4 INT, IN Product5 VARCHAR(500), IN Quantity5 INT, IN LogoType VARCHAR(500), IN RequiredBy VARCHAR(500), IN DeliveryType VARCHAR(500), IN DigitalProducts VARCHAR(500), IN PhysicalProducts VARCHAR(500), IN Merchandise_CompanyLogo VARCHAR(500), IN WhiteLabelling_Program VARCHAR(500), IN AnnualBudget VARCHAR(500), IN Target_Audience VARCHAR(500), IN BrandName VARCHAR(500), IN ModelNo VARCHAR(500), IN Quantity INT, IN Target_Price VARCHAR(500), IN BillBoardId INT, IN BannerId INT, IN DigitalProductName VARCHAR(500), IN PhysicalProductName VARCHAR(500))
+BEGIN
+    INSERT INTO BannerInfo (Salutation, FirstName, LastName, CompanyName, Department, CompanyEmail, Mobile, Product1, Quantity1, Product2, Quantity2, Product3, Quantity3, Product4, Quantity4, Product5, Quantity5, LogoType, RequiredBy, DeliveryType, DigitalProducts, PhysicalProducts, Merchandise_CompanyLogo, WhiteLabelling_Program, AnnualBudget, Target_Audience, BrandName, ModelNo, Quantity, Target_Price, BillBoardId, BannerId, DigitalProductName, PhysicalProductName) VALUES (Salutation, FirstName, LastName, CompanyName, Department, CompanyEmail, Mobile, Product1, Quantity1, Product2, Quantity2, Product3, Quantity3, Product4, Quantity4, Product5, Quantity5, LogoType, RequiredBy, DeliveryType, DigitalProducts, PhysicalProducts, Merchandise_CompanyLogo, WhiteLabelling_Program, AnnualBudget, Target_Audience, BrandName, ModelNo, Quantity, Target_Price, BillBoardId, BannerId, DigitalProductName, PhysicalProductName);
+    SELECT LAST_INSERT_ID();
+END //
+
+CREATE OR REPLACE PROCEDURE GetBannerMaster()
+BEGIN
+    SELECT b.BillBoardId, b.Name FROM BillBoards b ORDER BY b.BillBoardId;
+    SELECT b.BannerId, b.Name FROM Banners b ORDER BY b.BannerId;
+END //
+
+CREATE OR REPLACE PROCEDURE GetBannerList()
+BEGIN
+    SELECT b.* FROM BannerInfo b ORDER BY b.BannerInfoId DESC;
+END //
+
+CREATE OR REPLACE PROCEDURE GetBanner(IN BannerInfoId INT)
+BEGIN
+    SELECT b.* FROM BannerInfo b WHERE b.BannerInfoId = BannerInfoId;
 END //
 
 DELIMITER ;

@@ -622,7 +622,7 @@ namespace DataLayer
             {
                 SqlCommand cmd = conn.CreateCommand();
                 cmd.CommandType = CommandType.StoredProcedure;
-                cmd.CommandText = "[dbo].[CampaignProductList]";
+                cmd.CommandText = "[dbo].[GetPriceRangeList]";
 
 
                 using (SqlDataAdapter da = new SqlDataAdapter(cmd))

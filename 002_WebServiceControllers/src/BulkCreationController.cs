@@ -537,7 +537,7 @@ namespace WebService.Controllers
 
                 if (response.UserID > 0)
                 {
-                    new SMSController().SMSSend(user.ContactNumber, "RegistrationCompletion", user.LanguageCode, user.CustomerID);
+                    new SMSController().SMSSend(user.PhoneNumber, "RegistrationCompletion", user.LanguageCode, user.CustomerID);
 
                     Task userMail = new UsersController().SendMailToUser(
                         user.UserName,

@@ -17,7 +17,8 @@ namespace ExcelDataReader
                 while (reader.Read())
                 {
                     object[] values = new object[reader.FieldCount];
-                    reader.GetValues(values);
+                    for (int i = 0; i < reader.FieldCount; i++)
+                        values[i] = reader.GetValue(i);
                     table.Rows.Add(values);
                 }
                 dataSet.Tables.Add(table);
