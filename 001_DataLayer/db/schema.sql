@@ -145,6 +145,200 @@ CREATE TABLE IF NOT EXISTS Products (
     CreatedByCustomerID INT, BrandId INT, ProductsCategoryID INT, CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
+-- Rows of a product that point at another (a price, an image, ...) carry the UID that
+-- Products.createProduct gave it, so the procedure can link them.
+
+CREATE TABLE IF NOT EXISTS ProductPrices (
+    ProductPriceID INT AUTO_INCREMENT PRIMARY KEY,
+    ProductID INT NOT NULL,
+    MinimumQuantity INT,
+    MaximumQuantity INT,
+    Price DECIMAL(18,4),
+    isFixedPrice BOOLEAN,
+    UID VARCHAR(36)
+);
+
+-- A print price belongs to a product price tier (ProductPriceID).
+
+CREATE TABLE IF NOT EXISTS ProductPrintPrices (
+    ProductPrintPriceID INT AUTO_INCREMENT PRIMARY KEY,
+    ProductPriceID INT,
+    LogoTypeID INT,
+    NumberOfColors INT,
+    Price DECIMAL(18,4),
+    ScreenChargesCost DECIMAL(18,4),
+    SetupCost DECIMAL(18,4),
+    HandlingCost DECIMAL(18,4),
+    HandlingCostTypeID INT,
+    ToolCost DECIMAL(18,4),
+    isFixedLogo BOOLEAN,
+    LogoPositionID INT,
+    LogoMaxAreaID INT,
+    isDefault BOOLEAN,
+    SupplierPrintTechniqueID INT,
+    UID VARCHAR(36)
+);
+
+CREATE TABLE IF NOT EXISTS ProductPriceSupplierProfits (
+    ProductPriceSupplierProfitID INT AUTO_INCREMENT PRIMARY KEY,
+    ProductPriceID INT,
+    CustomerID INT,
+    SupplierProfitPercentage DECIMAL(18,4)
+);
+
+CREATE TABLE IF NOT EXISTS ProductPriceLinkNetworkCommissions (
+    ProductPriceLinkNetworkCommissionID INT AUTO_INCREMENT PRIMARY KEY,
+    ProductPriceID INT,
+    CustomerID INT,
+    LinkNetworkCommissionPercentage DECIMAL(18,4)
+);
+
+CREATE TABLE IF NOT EXISTS ProductPriceCustomerFees (
+    ProductPriceCustomerFeeID INT AUTO_INCREMENT PRIMARY KEY,
+    ProductPriceID INT,
+    CustomerID INT,
+    CustomerFeePercentage DECIMAL(18,4)
+);
+
+CREATE TABLE IF NOT EXISTS ProductImages (
+    ProductImageID INT AUTO_INCREMENT PRIMARY KEY,
+    ProductID INT NOT NULL,
+    ImageName VARCHAR(500),
+    LargeImageName VARCHAR(500),
+    Position INT,
+    LogoPositionID INT,
+    ProductColorID INT,
+    ShowInProductDetails BOOLEAN,
+    UID VARCHAR(36)
+);
+
+CREATE TABLE IF NOT EXISTS ProductCertificates (
+    ProductCertificateID INT AUTO_INCREMENT PRIMARY KEY,
+    ProductID INT NOT NULL,
+    FileName VARCHAR(500),
+    UID VARCHAR(36)
+);
+
+CREATE TABLE IF NOT EXISTS ProductFutureStocks (
+    FutureStockID INT AUTO_INCREMENT PRIMARY KEY,
+    ProductID INT NOT NULL,
+    Value INT,
+    Date DATETIME,
+    UID VARCHAR(36)
+);
+
+CREATE TABLE IF NOT EXISTS ProductDownloads (
+    ProductDownloadID INT AUTO_INCREMENT PRIMARY KEY,
+    ProductID INT NOT NULL,
+    URL VARCHAR(500),
+    UID VARCHAR(36)
+);
+
+CREATE TABLE IF NOT EXISTS ProductSizes (
+    ProductID INT NOT NULL,
+    ProductSizeID INT,
+    MOQ INT
+);
+
+CREATE TABLE IF NOT EXISTS ProductColors (
+    ProductID INT NOT NULL,
+    ProductColorID INT,
+    MOQ INT
+);
+
+CREATE TABLE IF NOT EXISTS ProductProperties (
+    ProductID INT NOT NULL,
+    ProductPropertyID INT
+);
+
+CREATE TABLE IF NOT EXISTS ProductOptions (
+    ProductID INT NOT NULL,
+    ProductOptionID INT,
+    MOQ INT,
+    isDefault BOOLEAN
+);
+
+CREATE TABLE IF NOT EXISTS ProductCategories (
+    ProductID INT NOT NULL,
+    CategoryID INT,
+    CustomerID INT
+);
+
+CREATE TABLE IF NOT EXISTS ProductPaymentTypes (
+    ProductID INT NOT NULL,
+    PaymentTypeID INT
+);
+
+CREATE TABLE IF NOT EXISTS ProductPaymentTerms (
+    ProductID INT NOT NULL,
+    PaymentTypeID INT,
+    PaymentTermID INT
+);
+
+CREATE TABLE IF NOT EXISTS ProductLanguages (
+    ProductID INT NOT NULL,
+    LanguageID INT
+);
+
+CREATE TABLE IF NOT EXISTS ProductAdditionalCosts (
+    ProductID INT NOT NULL,
+    ProductAdditionalCostID INT,
+    Price DECIMAL(18,4),
+    CurrencyID INT,
+    ProductAdditionalCostTypeID INT,
+    isOptional BOOLEAN
+);
+
+CREATE TABLE IF NOT EXISTS ProductAdditionalCostOptions (
+    ProductID INT NOT NULL,
+    ProductAdditionalCostOptionID INT,
+    Price DECIMAL(18,4)
+);
+
+CREATE TABLE IF NOT EXISTS ProductGovernmentalCosts (
+    ProductID INT NOT NULL,
+    ProductGovernmentalCostID INT,
+    Price DECIMAL(18,4),
+    CurrencyID INT,
+    ProductAdditionalCostTypeID INT,
+    isOptional BOOLEAN
+);
+
+CREATE TABLE IF NOT EXISTS ProductLogoPositions (
+    ProductID INT NOT NULL,
+    LogoPositionID INT,
+    LogoHeight DOUBLE,
+    LogoWidth DOUBLE
+);
+
+CREATE TABLE IF NOT EXISTS ProductLogoMaxAreas (
+    ProductID INT NOT NULL,
+    LogoMaxAreaID INT
+);
+
+CREATE TABLE IF NOT EXISTS RelatedProducts (
+    ProductID INT NOT NULL,
+    RelatedProductID INT
+);
+
+-- Translations of any object: ObjectType names its table, ObjectID its row.
+CREATE TABLE IF NOT EXISTS Translations (
+    TranslationID INT AUTO_INCREMENT PRIMARY KEY,
+    LanguageID INT,
+    LanguageCode VARCHAR(10),
+    ObjectID INT NOT NULL,
+    ObjectType VARCHAR(50) NOT NULL,
+    PropertyName VARCHAR(100) NOT NULL,
+    PropertyValue TEXT
+);
+
+CREATE TABLE IF NOT EXISTS Suppliers (
+    SupplierID INT AUTO_INCREMENT PRIMARY KEY,
+    Name VARCHAR(200) NOT NULL,
+    QualityLevel INT,
+    TreatDeliveryWeeksAsDaysForISPs BOOLEAN NOT NULL DEFAULT FALSE
+);
+
 -- Customer_Products: the web shops a product is shown on (none: every shop).
 CREATE TABLE IF NOT EXISTS ProductCustomers (
     ProductID INT NOT NULL, CustomerID INT NOT NULL, isApproved BOOLEAN, IsOriginalProductPublished BOOLEAN
@@ -685,6 +879,361 @@ END //
 CREATE OR REPLACE PROCEDURE GetBanner(IN BannerInfoId INT)
 BEGIN
     SELECT b.* FROM BannerInfo b WHERE b.BannerInfoId = BannerInfoId;
+END //
+
+-- Products -----------------------------------------------------------------------------------
+
+-- Table-valued parameters arrive as JSON text of untyped columns: booleans as "True"/"False",
+-- dates as DateTime.ToString() wrote them (invariant or en-US culture).
+CREATE OR REPLACE FUNCTION TextToBool(t VARCHAR(50)) RETURNS BOOLEAN DETERMINISTIC
+RETURN CASE WHEN t IS NULL OR t = '' THEN NULL ELSE t IN ('True', 'true', '1') END //
+
+CREATE OR REPLACE FUNCTION TextToDate(t VARCHAR(50)) RETURNS DATETIME DETERMINISTIC
+RETURN CASE WHEN t IS NULL OR t = '' THEN NULL
+    WHEN t LIKE '%M' THEN STR_TO_DATE(t, '%c/%e/%Y %l:%i:%s %p')
+    WHEN t LIKE '%/%' THEN STR_TO_DATE(t, '%c/%e/%Y %H:%i:%s')
+    ELSE CAST(t AS DATETIME) END //
+
+-- Stores a product with all its child rows and their translations; returns its ProductID.
+CREATE OR REPLACE PROCEDURE CreateProduct(IN ProductTableParameter LONGTEXT,
+    IN ProductPricesTableParameter LONGTEXT,
+    IN ProductPrintPricesTableParameter LONGTEXT,
+    IN ProductPrintPricesTranslationsTableParameter LONGTEXT,
+    IN ProductPriceSupplierProfitsTableParameter LONGTEXT,
+    IN ProductPriceLinkNetworkCommissionsTableParameter LONGTEXT,
+    IN ProductPriceCustomerFeesTableParameter LONGTEXT,
+    IN ProductImagesTableParameter LONGTEXT,
+    IN ProductImagesTranslationsTableParameter LONGTEXT,
+    IN ProductCertificatesTableParameter LONGTEXT,
+    IN ProductCertificatesTranslationsTableParameter LONGTEXT,
+    IN FutureStockTableParameter LONGTEXT,
+    IN FutureStockTranslationsTableParameter LONGTEXT,
+    IN ProductDownloadsTableParameter LONGTEXT,
+    IN ProductDownloadsTranslationsTableParameter LONGTEXT,
+    IN ProductSizesTableParameter LONGTEXT,
+    IN ProductColorsTableParameter LONGTEXT,
+    IN ProductPropertiesTableParameter LONGTEXT,
+    IN ProductOptionsTableParameter LONGTEXT,
+    IN ProductCustomersTableParameter LONGTEXT,
+    IN ProductCategoriesTableParameter LONGTEXT,
+    IN ProductPaymentTypesTableParameter LONGTEXT,
+    IN ProductPaymentTermsTableParameter LONGTEXT,
+    IN ProductLanguagesTableParameter LONGTEXT,
+    IN ProductAdditionalCostsTableParameter LONGTEXT,
+    IN ProductAdditionalCostOptionsTableParameter LONGTEXT,
+    IN ProductGovernmentalCostsTableParameter LONGTEXT,
+    IN ProductLogoPositionsTableParameter LONGTEXT,
+    IN ProductLogoMaxAreasTableParameter LONGTEXT,
+    IN RelatedProductsTableParameter LONGTEXT,
+    IN TranslationsTableParameter LONGTEXT,
+    IN BrandId INT, IN ProductsCategoryID INT, OUT ProductID INT)
+BEGIN
+    INSERT INTO Products (SupplierID, ProductIdManual, isImported, ClonedFromProductIdManual, ParentProductID, StockParentProductID, UndersupplierID, UndersupplierProductID, VisibleOnLinkNetwork, MinimumOrder, MinimumProductionOrder, DeliveryWeeksFrom, DeliveryWeeksTo, ImageName, LinkToVideo, PiecesPerUnit, FixedUnits, UnitWeight, UnitHeight, UnitWidth, UnitDepth, UnitDiameter, UnitsPerCarton, CartonWeight, CartonHeight, CartonWidth, CartonDepth, UnitsOnPallet, CurrencyID, PrintPricesCurrencyID, VisibleDate, DiscontinuedDate, UpdateReminderDate, AllowOrderSketch, SketchPrice, AllowOrderSampleWithoutLogo, SampleWithoutLogoPrice, SampleWithoutLogoDeliveryDays, AllowOrderSampleWithLogo, SampleWithLogoPrice, SampleWithLogoDeliveryDays, InspectionFee, isInternalStockProduct, StockBalance, StockBalanceAlert, OnStockFromDate, NextShipmentDate, NextShipmentStockBalance, ProductNewEndDate, ProductFeaturedEndDate, ProductHotDealEndDate, ProductDiscountEndDate, ProductDiscountPercentage, ChristmasGiftEndDate, ExpressDeliveryEndDate, NewsEndDate, SpecialOffersEndDate, isIndexedBySearchEngines, ProductUnitID, isExpressOrderEnabled, isTransportationFree, DisableTransportationCostCalculation, isTransportationHandlingCostFree, TransportationOriginCountryCode, isVolumeItem, UserID, isDeleted, IsUpdated, DefaultLogoTypeID, DefaultLogoPositionID, DefaultLogoMaxAreaID, isMarketingProduct, HSCode, WarehouseID, ProductionProductID, SupplierFamilyCode, SupplierProductBrand, SupplierIntraCode, CountryOfOrigin, DisablePriceDropNotification, BarCode, CreatedByCustomerID, BrandId, ProductsCategoryID)
+    SELECT j.SupplierID, j.ProductIdManual, TextToBool(j.isImported), j.ClonedFromProductIdManual, j.ParentProductID, j.StockParentProductID, j.UndersupplierID, j.UndersupplierProductID, TextToBool(j.VisibleOnLinkNetwork), j.MinimumOrder, j.MinimumProductionOrder, j.DeliveryWeeksFrom, j.DeliveryWeeksTo, j.ImageName, j.LinkToVideo, j.PiecesPerUnit, TextToBool(j.FixedUnits), j.UnitWeight, j.UnitHeight, j.UnitWidth, j.UnitDepth, j.UnitDiameter, j.UnitsPerCarton, j.CartonWeight, j.CartonHeight, j.CartonWidth, j.CartonDepth, j.UnitsOnPallet, j.CurrencyID, j.PrintPricesCurrencyID, TextToDate(j.VisibleDate), TextToDate(j.DiscontinuedDate), TextToDate(j.UpdateReminderDate), TextToBool(j.AllowOrderSketch), j.SketchPrice, TextToBool(j.AllowOrderSampleWithoutLogo), j.SampleWithoutLogoPrice, j.SampleWithoutLogoDeliveryDays, TextToBool(j.AllowOrderSampleWithLogo), j.SampleWithLogoPrice, j.SampleWithLogoDeliveryDays, j.InspectionFee, TextToBool(j.isInternalStockProduct), j.StockBalance, j.StockBalanceAlert, TextToDate(j.OnStockFromDate), TextToDate(j.NextShipmentDate), j.NextShipmentStockBalance, TextToDate(j.ProductNewEndDate), TextToDate(j.ProductFeaturedEndDate), TextToDate(j.ProductHotDealEndDate), TextToDate(j.ProductDiscountEndDate), j.ProductDiscountPercentage, TextToDate(j.ChristmasGiftEndDate), TextToDate(j.ExpressDeliveryEndDate), TextToDate(j.NewsEndDate), TextToDate(j.SpecialOffersEndDate), TextToBool(j.isIndexedBySearchEngines), j.ProductUnitID, TextToBool(j.isExpressOrderEnabled), TextToBool(j.isTransportationFree), TextToBool(j.DisableTransportationCostCalculation), TextToBool(j.isTransportationHandlingCostFree), j.TransportationOriginCountryCode, TextToBool(j.isVolumeItem), j.UserID, TextToBool(j.isDeleted), TextToBool(j.IsUpdated), j.DefaultLogoTypeID, j.DefaultLogoPositionID, j.DefaultLogoMaxAreaID, TextToBool(j.isMarketingProduct), j.HSCode, j.WarehouseID, j.ProductionProductID, j.SupplierFamilyCode, j.SupplierProductBrand, j.SupplierIntraCode, j.CountryOfOrigin, TextToBool(j.DisablePriceDropNotification), j.BarCode, j.CreatedByCustomerID, BrandId, ProductsCategoryID
+    FROM JSON_TABLE(COALESCE(ProductTableParameter, '[]'), '$[*]' COLUMNS (
+            SupplierID INT PATH '$.SupplierID',
+            ProductIdManual VARCHAR(500) PATH '$.ProductIdManual',
+            isImported VARCHAR(50) PATH '$.isImported',
+            ClonedFromProductIdManual VARCHAR(500) PATH '$.ClonedFromProductIdManual',
+            ParentProductID INT PATH '$.ParentProductID',
+            StockParentProductID INT PATH '$.StockParentProductID',
+            UndersupplierID INT PATH '$.UndersupplierID',
+            UndersupplierProductID VARCHAR(500) PATH '$.UndersupplierProductID',
+            VisibleOnLinkNetwork VARCHAR(50) PATH '$.VisibleOnLinkNetwork',
+            MinimumOrder INT PATH '$.MinimumOrder',
+            MinimumProductionOrder INT PATH '$.MinimumProductionOrder',
+            DeliveryWeeksFrom INT PATH '$.DeliveryWeeksFrom',
+            DeliveryWeeksTo INT PATH '$.DeliveryWeeksTo',
+            ImageName VARCHAR(500) PATH '$.ImageName',
+            LinkToVideo VARCHAR(500) PATH '$.LinkToVideo',
+            PiecesPerUnit INT PATH '$.PiecesPerUnit',
+            FixedUnits VARCHAR(50) PATH '$.FixedUnits',
+            UnitWeight DOUBLE PATH '$.UnitWeight',
+            UnitHeight DOUBLE PATH '$.UnitHeight',
+            UnitWidth DOUBLE PATH '$.UnitWidth',
+            UnitDepth DOUBLE PATH '$.UnitDepth',
+            UnitDiameter DOUBLE PATH '$.UnitDiameter',
+            UnitsPerCarton INT PATH '$.UnitsPerCarton',
+            CartonWeight DOUBLE PATH '$.CartonWeight',
+            CartonHeight DOUBLE PATH '$.CartonHeight',
+            CartonWidth DOUBLE PATH '$.CartonWidth',
+            CartonDepth DOUBLE PATH '$.CartonDepth',
+            UnitsOnPallet INT PATH '$.UnitsOnPallet',
+            CurrencyID INT PATH '$.CurrencyID',
+            PrintPricesCurrencyID INT PATH '$.PrintPricesCurrencyID',
+            VisibleDate VARCHAR(50) PATH '$.VisibleDate',
+            DiscontinuedDate VARCHAR(50) PATH '$.DiscontinuedDate',
+            UpdateReminderDate VARCHAR(50) PATH '$.UpdateReminderDate',
+            AllowOrderSketch VARCHAR(50) PATH '$.AllowOrderSketch',
+            SketchPrice DECIMAL(18,4) PATH '$.SketchPrice',
+            AllowOrderSampleWithoutLogo VARCHAR(50) PATH '$.AllowOrderSampleWithoutLogo',
+            SampleWithoutLogoPrice DECIMAL(18,4) PATH '$.SampleWithoutLogoPrice',
+            SampleWithoutLogoDeliveryDays INT PATH '$.SampleWithoutLogoDeliveryDays',
+            AllowOrderSampleWithLogo VARCHAR(50) PATH '$.AllowOrderSampleWithLogo',
+            SampleWithLogoPrice DECIMAL(18,4) PATH '$.SampleWithLogoPrice',
+            SampleWithLogoDeliveryDays INT PATH '$.SampleWithLogoDeliveryDays',
+            InspectionFee DECIMAL(18,4) PATH '$.InspectionFee',
+            isInternalStockProduct VARCHAR(50) PATH '$.isInternalStockProduct',
+            StockBalance INT PATH '$.StockBalance',
+            StockBalanceAlert INT PATH '$.StockBalanceAlert',
+            OnStockFromDate VARCHAR(50) PATH '$.OnStockFromDate',
+            NextShipmentDate VARCHAR(50) PATH '$.NextShipmentDate',
+            NextShipmentStockBalance INT PATH '$.NextShipmentStockBalance',
+            ProductNewEndDate VARCHAR(50) PATH '$.ProductNewEndDate',
+            ProductFeaturedEndDate VARCHAR(50) PATH '$.ProductFeaturedEndDate',
+            ProductHotDealEndDate VARCHAR(50) PATH '$.ProductHotDealEndDate',
+            ProductDiscountEndDate VARCHAR(50) PATH '$.ProductDiscountEndDate',
+            ProductDiscountPercentage INT PATH '$.ProductDiscountPercentage',
+            ChristmasGiftEndDate VARCHAR(50) PATH '$.ChristmasGiftEndDate',
+            ExpressDeliveryEndDate VARCHAR(50) PATH '$.ExpressDeliveryEndDate',
+            NewsEndDate VARCHAR(50) PATH '$.NewsEndDate',
+            SpecialOffersEndDate VARCHAR(50) PATH '$.SpecialOffersEndDate',
+            isIndexedBySearchEngines VARCHAR(50) PATH '$.isIndexedBySearchEngines',
+            ProductUnitID INT PATH '$.ProductUnitID',
+            isExpressOrderEnabled VARCHAR(50) PATH '$.isExpressOrderEnabled',
+            isTransportationFree VARCHAR(50) PATH '$.isTransportationFree',
+            DisableTransportationCostCalculation VARCHAR(50) PATH '$.DisableTransportationCostCalculation',
+            isTransportationHandlingCostFree VARCHAR(50) PATH '$.isTransportationHandlingCostFree',
+            TransportationOriginCountryCode VARCHAR(500) PATH '$.TransportationOriginCountryCode',
+            isVolumeItem VARCHAR(50) PATH '$.isVolumeItem',
+            UserID INT PATH '$.UserID',
+            isDeleted VARCHAR(50) PATH '$.isDeleted',
+            IsUpdated VARCHAR(50) PATH '$.IsUpdated',
+            DefaultLogoTypeID INT PATH '$.DefaultLogoTypeID',
+            DefaultLogoPositionID INT PATH '$.DefaultLogoPositionID',
+            DefaultLogoMaxAreaID INT PATH '$.DefaultLogoMaxAreaID',
+            isMarketingProduct VARCHAR(50) PATH '$.isMarketingProduct',
+            HSCode VARCHAR(500) PATH '$.HSCode',
+            WarehouseID INT PATH '$.WarehouseID',
+            ProductionProductID INT PATH '$.ProductionProductID',
+            SupplierFamilyCode VARCHAR(500) PATH '$.SupplierFamilyCode',
+            SupplierProductBrand VARCHAR(500) PATH '$.SupplierProductBrand',
+            SupplierIntraCode VARCHAR(500) PATH '$.SupplierIntraCode',
+            CountryOfOrigin VARCHAR(500) PATH '$.CountryOfOrigin',
+            DisablePriceDropNotification VARCHAR(50) PATH '$.DisablePriceDropNotification',
+            BarCode VARCHAR(500) PATH '$.BarCode',
+            CreatedByCustomerID INT PATH '$.CreatedByCustomerID')) j;
+    SET ProductID = LAST_INSERT_ID();
+
+    INSERT INTO Translations (LanguageID, LanguageCode, ObjectID, ObjectType, PropertyName, PropertyValue)
+    SELECT j.LanguageID, j.LanguageCode, ProductID, 'Products', j.PropertyName, j.PropertyValue
+    FROM JSON_TABLE(COALESCE(TranslationsTableParameter, '[]'), '$[*]' COLUMNS (
+            LanguageID INT PATH '$.LanguageID',
+            LanguageCode VARCHAR(10) PATH '$.LanguageCode',
+            PropertyName VARCHAR(100) PATH '$.PropertyName',
+            PropertyValue TEXT PATH '$.PropertyValue',
+            ParentUID VARCHAR(36) PATH '$.ParentUID')) j;
+
+    INSERT INTO ProductPrices (ProductID, MinimumQuantity, MaximumQuantity, Price, isFixedPrice, UID)
+    SELECT ProductID, j.MinimumQuantity, j.MaximumQuantity, j.Price, TextToBool(j.isFixedPrice), j.UID FROM JSON_TABLE(COALESCE(ProductPricesTableParameter, '[]'), '$[*]' COLUMNS (
+            MinimumQuantity INT PATH '$.MinimumQuantity',
+            MaximumQuantity INT PATH '$.MaximumQuantity',
+            Price DECIMAL(18,4) PATH '$.Price',
+            isFixedPrice VARCHAR(50) PATH '$.isFixedPrice',
+            UID VARCHAR(36) PATH '$.UID')) j;
+
+    INSERT INTO ProductPrintPrices (ProductPriceID, LogoTypeID, NumberOfColors, Price, ScreenChargesCost, SetupCost, HandlingCost, HandlingCostTypeID, ToolCost, isFixedLogo, LogoPositionID, LogoMaxAreaID, isDefault, SupplierPrintTechniqueID, UID)
+    SELECT pp.ProductPriceID, j.LogoTypeID, j.NumberOfColors, j.Price, j.ScreenChargesCost, j.SetupCost, j.HandlingCost, j.HandlingCostTypeID, j.ToolCost, TextToBool(j.isFixedLogo), j.LogoPositionID, j.LogoMaxAreaID, TextToBool(j.isDefault), j.SupplierPrintTechniqueID, j.UID
+    FROM JSON_TABLE(COALESCE(ProductPrintPricesTableParameter, '[]'), '$[*]' COLUMNS (
+            LogoTypeID INT PATH '$.LogoTypeID',
+            NumberOfColors INT PATH '$.NumberOfColors',
+            Price DECIMAL(18,4) PATH '$.Price',
+            ScreenChargesCost DECIMAL(18,4) PATH '$.ScreenChargesCost',
+            SetupCost DECIMAL(18,4) PATH '$.SetupCost',
+            HandlingCost DECIMAL(18,4) PATH '$.HandlingCost',
+            HandlingCostTypeID INT PATH '$.HandlingCostTypeID',
+            ToolCost DECIMAL(18,4) PATH '$.ToolCost',
+            isFixedLogo VARCHAR(50) PATH '$.isFixedLogo',
+            LogoPositionID INT PATH '$.LogoPositionID',
+            LogoMaxAreaID INT PATH '$.LogoMaxAreaID',
+            isDefault VARCHAR(50) PATH '$.isDefault',
+            SupplierPrintTechniqueID INT PATH '$.SupplierPrintTechniqueID',
+            ParentUID VARCHAR(36) PATH '$.ParentUID',
+            UID VARCHAR(36) PATH '$.UID')) j JOIN ProductPrices pp ON pp.UID = j.ParentUID;
+
+    INSERT INTO Translations (LanguageID, LanguageCode, ObjectID, ObjectType, PropertyName, PropertyValue)
+    SELECT j.LanguageID, j.LanguageCode, x.ProductPrintPriceID, 'ProductPrintPrices', j.PropertyName, j.PropertyValue
+    FROM JSON_TABLE(COALESCE(ProductPrintPricesTranslationsTableParameter, '[]'), '$[*]' COLUMNS (
+            LanguageID INT PATH '$.LanguageID',
+            LanguageCode VARCHAR(10) PATH '$.LanguageCode',
+            PropertyName VARCHAR(100) PATH '$.PropertyName',
+            PropertyValue TEXT PATH '$.PropertyValue',
+            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductPrintPrices x ON x.UID = j.ParentUID;
+
+    INSERT INTO ProductPriceSupplierProfits (ProductPriceID, CustomerID, SupplierProfitPercentage)
+    SELECT pp.ProductPriceID, j.CustomerID, j.SupplierProfitPercentage
+    FROM JSON_TABLE(COALESCE(ProductPriceSupplierProfitsTableParameter, '[]'), '$[*]' COLUMNS (
+            CustomerID INT PATH '$.CustomerID',
+            SupplierProfitPercentage DECIMAL(18,4) PATH '$.SupplierProfitPercentage',
+            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductPrices pp ON pp.UID = j.ParentUID;
+
+    INSERT INTO ProductPriceLinkNetworkCommissions (ProductPriceID, CustomerID, LinkNetworkCommissionPercentage)
+    SELECT pp.ProductPriceID, j.CustomerID, j.LinkNetworkCommissionPercentage
+    FROM JSON_TABLE(COALESCE(ProductPriceLinkNetworkCommissionsTableParameter, '[]'), '$[*]' COLUMNS (
+            CustomerID INT PATH '$.CustomerID',
+            LinkNetworkCommissionPercentage DECIMAL(18,4) PATH '$.LinkNetworkCommissionPercentage',
+            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductPrices pp ON pp.UID = j.ParentUID;
+
+    INSERT INTO ProductPriceCustomerFees (ProductPriceID, CustomerID, CustomerFeePercentage)
+    SELECT pp.ProductPriceID, j.CustomerID, j.CustomerFeePercentage
+    FROM JSON_TABLE(COALESCE(ProductPriceCustomerFeesTableParameter, '[]'), '$[*]' COLUMNS (
+            CustomerID INT PATH '$.CustomerID',
+            CustomerFeePercentage DECIMAL(18,4) PATH '$.CustomerFeePercentage',
+            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductPrices pp ON pp.UID = j.ParentUID;
+
+    INSERT INTO ProductImages (ProductID, ImageName, LargeImageName, Position, LogoPositionID, ProductColorID, ShowInProductDetails, UID)
+    SELECT ProductID, j.ImageName, j.LargeImageName, j.Position, j.LogoPositionID, j.ProductColorID, TextToBool(j.ShowInProductDetails), j.UID FROM JSON_TABLE(COALESCE(ProductImagesTableParameter, '[]'), '$[*]' COLUMNS (
+            ImageName VARCHAR(500) PATH '$.ImageName',
+            LargeImageName VARCHAR(500) PATH '$.LargeImageName',
+            Position INT PATH '$.Position',
+            LogoPositionID INT PATH '$.LogoPositionID',
+            ProductColorID INT PATH '$.ProductColorID',
+            ShowInProductDetails VARCHAR(50) PATH '$.ShowInProductDetails',
+            UID VARCHAR(36) PATH '$.UID')) j;
+
+    INSERT INTO Translations (LanguageID, LanguageCode, ObjectID, ObjectType, PropertyName, PropertyValue)
+    SELECT j.LanguageID, j.LanguageCode, x.ProductImageID, 'ProductImages', j.PropertyName, j.PropertyValue
+    FROM JSON_TABLE(COALESCE(ProductImagesTranslationsTableParameter, '[]'), '$[*]' COLUMNS (
+            LanguageID INT PATH '$.LanguageID',
+            LanguageCode VARCHAR(10) PATH '$.LanguageCode',
+            PropertyName VARCHAR(100) PATH '$.PropertyName',
+            PropertyValue TEXT PATH '$.PropertyValue',
+            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductImages x ON x.UID = j.ParentUID;
+
+    INSERT INTO ProductCertificates (ProductID, FileName, UID)
+    SELECT ProductID, j.FileName, j.UID FROM JSON_TABLE(COALESCE(ProductCertificatesTableParameter, '[]'), '$[*]' COLUMNS (
+            FileName VARCHAR(500) PATH '$.FileName',
+            UID VARCHAR(36) PATH '$.UID')) j;
+
+    INSERT INTO Translations (LanguageID, LanguageCode, ObjectID, ObjectType, PropertyName, PropertyValue)
+    SELECT j.LanguageID, j.LanguageCode, x.ProductCertificateID, 'ProductCertificates', j.PropertyName, j.PropertyValue
+    FROM JSON_TABLE(COALESCE(ProductCertificatesTranslationsTableParameter, '[]'), '$[*]' COLUMNS (
+            LanguageID INT PATH '$.LanguageID',
+            LanguageCode VARCHAR(10) PATH '$.LanguageCode',
+            PropertyName VARCHAR(100) PATH '$.PropertyName',
+            PropertyValue TEXT PATH '$.PropertyValue',
+            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductCertificates x ON x.UID = j.ParentUID;
+
+    INSERT INTO ProductFutureStocks (ProductID, Value, Date, UID)
+    SELECT ProductID, j.Value, TextToDate(j.Date), j.UID FROM JSON_TABLE(COALESCE(FutureStockTableParameter, '[]'), '$[*]' COLUMNS (
+            Value INT PATH '$.Value',
+            Date VARCHAR(50) PATH '$.Date',
+            UID VARCHAR(36) PATH '$.UID')) j;
+
+    INSERT INTO Translations (LanguageID, LanguageCode, ObjectID, ObjectType, PropertyName, PropertyValue)
+    SELECT j.LanguageID, j.LanguageCode, x.FutureStockID, 'ProductFutureStocks', j.PropertyName, j.PropertyValue
+    FROM JSON_TABLE(COALESCE(FutureStockTranslationsTableParameter, '[]'), '$[*]' COLUMNS (
+            LanguageID INT PATH '$.LanguageID',
+            LanguageCode VARCHAR(10) PATH '$.LanguageCode',
+            PropertyName VARCHAR(100) PATH '$.PropertyName',
+            PropertyValue TEXT PATH '$.PropertyValue',
+            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductFutureStocks x ON x.UID = j.ParentUID;
+
+    INSERT INTO ProductDownloads (ProductID, URL, UID)
+    SELECT ProductID, j.URL, j.UID FROM JSON_TABLE(COALESCE(ProductDownloadsTableParameter, '[]'), '$[*]' COLUMNS (
+            URL VARCHAR(500) PATH '$.URL',
+            UID VARCHAR(36) PATH '$.UID')) j;
+
+    INSERT INTO Translations (LanguageID, LanguageCode, ObjectID, ObjectType, PropertyName, PropertyValue)
+    SELECT j.LanguageID, j.LanguageCode, x.ProductDownloadID, 'ProductDownloads', j.PropertyName, j.PropertyValue
+    FROM JSON_TABLE(COALESCE(ProductDownloadsTranslationsTableParameter, '[]'), '$[*]' COLUMNS (
+            LanguageID INT PATH '$.LanguageID',
+            LanguageCode VARCHAR(10) PATH '$.LanguageCode',
+            PropertyName VARCHAR(100) PATH '$.PropertyName',
+            PropertyValue TEXT PATH '$.PropertyValue',
+            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductDownloads x ON x.UID = j.ParentUID;
+
+    INSERT INTO ProductSizes (ProductID, ProductSizeID, MOQ)
+    SELECT ProductID, j.ProductSizeID, j.MOQ FROM JSON_TABLE(COALESCE(ProductSizesTableParameter, '[]'), '$[*]' COLUMNS (
+            ProductSizeID INT PATH '$.ProductSizeID',
+            MOQ INT PATH '$.MOQ')) j;
+
+    INSERT INTO ProductColors (ProductID, ProductColorID, MOQ)
+    SELECT ProductID, j.ProductColorID, j.MOQ FROM JSON_TABLE(COALESCE(ProductColorsTableParameter, '[]'), '$[*]' COLUMNS (
+            ProductColorID INT PATH '$.ProductColorID',
+            MOQ INT PATH '$.MOQ')) j;
+
+    INSERT INTO ProductProperties (ProductID, ProductPropertyID)
+    SELECT ProductID, j.ProductPropertyID FROM JSON_TABLE(COALESCE(ProductPropertiesTableParameter, '[]'), '$[*]' COLUMNS (
+            ProductPropertyID INT PATH '$.ProductPropertyID')) j;
+
+    INSERT INTO ProductOptions (ProductID, ProductOptionID, MOQ, isDefault)
+    SELECT ProductID, j.ProductOptionID, j.MOQ, TextToBool(j.isDefault) FROM JSON_TABLE(COALESCE(ProductOptionsTableParameter, '[]'), '$[*]' COLUMNS (
+            ProductOptionID INT PATH '$.ProductOptionID',
+            MOQ INT PATH '$.MOQ',
+            isDefault VARCHAR(50) PATH '$.isDefault')) j;
+
+    INSERT INTO ProductCustomers (ProductID, CustomerID, isApproved, IsOriginalProductPublished)
+    SELECT ProductID, j.CustomerID, TextToBool(j.isApproved), TextToBool(j.IsOriginalProductPublished) FROM JSON_TABLE(COALESCE(ProductCustomersTableParameter, '[]'), '$[*]' COLUMNS (
+            CustomerID INT PATH '$.CustomerID',
+            isApproved VARCHAR(50) PATH '$.isApproved',
+            IsOriginalProductPublished VARCHAR(50) PATH '$.IsOriginalProductPublished')) j;
+
+    INSERT INTO ProductCategories (ProductID, CategoryID, CustomerID)
+    SELECT ProductID, j.CategoryID, j.CustomerID FROM JSON_TABLE(COALESCE(ProductCategoriesTableParameter, '[]'), '$[*]' COLUMNS (
+            CategoryID INT PATH '$.CategoryID',
+            CustomerID INT PATH '$.CustomerID')) j;
+
+    INSERT INTO ProductPaymentTypes (ProductID, PaymentTypeID)
+    SELECT ProductID, j.PaymentTypeID FROM JSON_TABLE(COALESCE(ProductPaymentTypesTableParameter, '[]'), '$[*]' COLUMNS (
+            PaymentTypeID INT PATH '$.PaymentTypeID')) j;
+
+    INSERT INTO ProductPaymentTerms (ProductID, PaymentTypeID, PaymentTermID)
+    SELECT ProductID, j.PaymentTypeID, j.PaymentTermID FROM JSON_TABLE(COALESCE(ProductPaymentTermsTableParameter, '[]'), '$[*]' COLUMNS (
+            PaymentTypeID INT PATH '$.PaymentTypeID',
+            PaymentTermID INT PATH '$.PaymentTermID')) j;
+
+    INSERT INTO ProductLanguages (ProductID, LanguageID)
+    SELECT ProductID, j.LanguageID FROM JSON_TABLE(COALESCE(ProductLanguagesTableParameter, '[]'), '$[*]' COLUMNS (
+            LanguageID INT PATH '$.LanguageID')) j;
+
+    INSERT INTO ProductAdditionalCosts (ProductID, ProductAdditionalCostID, Price, CurrencyID, ProductAdditionalCostTypeID, isOptional)
+    SELECT ProductID, j.ProductAdditionalCostID, j.Price, j.CurrencyID, j.ProductAdditionalCostTypeID, TextToBool(j.isOptional) FROM JSON_TABLE(COALESCE(ProductAdditionalCostsTableParameter, '[]'), '$[*]' COLUMNS (
+            ProductAdditionalCostID INT PATH '$.ProductAdditionalCostID',
+            Price DECIMAL(18,4) PATH '$.Price',
+            CurrencyID INT PATH '$.CurrencyID',
+            ProductAdditionalCostTypeID INT PATH '$.ProductAdditionalCostTypeID',
+            isOptional VARCHAR(50) PATH '$.isOptional')) j;
+
+    INSERT INTO ProductAdditionalCostOptions (ProductID, ProductAdditionalCostOptionID, Price)
+    SELECT ProductID, j.ProductAdditionalCostOptionID, j.Price FROM JSON_TABLE(COALESCE(ProductAdditionalCostOptionsTableParameter, '[]'), '$[*]' COLUMNS (
+            ProductAdditionalCostOptionID INT PATH '$.ProductAdditionalCostOptionID',
+            Price DECIMAL(18,4) PATH '$.Price')) j;
+
+    INSERT INTO ProductGovernmentalCosts (ProductID, ProductGovernmentalCostID, Price, CurrencyID, ProductAdditionalCostTypeID, isOptional)
+    SELECT ProductID, j.ProductGovernmentalCostID, j.Price, j.CurrencyID, j.ProductAdditionalCostTypeID, TextToBool(j.isOptional) FROM JSON_TABLE(COALESCE(ProductGovernmentalCostsTableParameter, '[]'), '$[*]' COLUMNS (
+            ProductGovernmentalCostID INT PATH '$.ProductGovernmentalCostID',
+            Price DECIMAL(18,4) PATH '$.Price',
+            CurrencyID INT PATH '$.CurrencyID',
+            ProductAdditionalCostTypeID INT PATH '$.ProductAdditionalCostTypeID',
+            isOptional VARCHAR(50) PATH '$.isOptional')) j;
+
+    INSERT INTO ProductLogoPositions (ProductID, LogoPositionID, LogoHeight, LogoWidth)
+    SELECT ProductID, j.LogoPositionID, j.LogoHeight, j.LogoWidth FROM JSON_TABLE(COALESCE(ProductLogoPositionsTableParameter, '[]'), '$[*]' COLUMNS (
+            LogoPositionID INT PATH '$.LogoPositionID',
+            LogoHeight DOUBLE PATH '$.LogoHeight',
+            LogoWidth DOUBLE PATH '$.LogoWidth')) j;
+
+    INSERT INTO ProductLogoMaxAreas (ProductID, LogoMaxAreaID)
+    SELECT ProductID, j.LogoMaxAreaID FROM JSON_TABLE(COALESCE(ProductLogoMaxAreasTableParameter, '[]'), '$[*]' COLUMNS (
+            LogoMaxAreaID INT PATH '$.LogoMaxAreaID')) j;
+
+    INSERT INTO RelatedProducts (ProductID, RelatedProductID)
+    SELECT ProductID, j.RelatedProductID FROM JSON_TABLE(COALESCE(RelatedProductsTableParameter, '[]'), '$[*]' COLUMNS (
+            RelatedProductID INT PATH '$.RelatedProductID')) j;
+
+END //
+
+-- The id behind a sheet value: S a supplier by name, C a currency by code, U a product unit by
+-- name, UI the user of the supplier whose id is the value; 0 when nothing matches.
+CREATE OR REPLACE PROCEDURE GetIdforValues(IN Name VARCHAR(200), IN `Key` VARCHAR(5), IN CustomerId INT)
+BEGIN
+    SELECT COALESCE(CASE `Key`
+        WHEN 'S' THEN (SELECT MIN(s.SupplierID) FROM Suppliers s WHERE s.Name = Name)
+        WHEN 'C' THEN (SELECT MIN(c.CurrencyID) FROM Currencies c WHERE c.Code = Name)
+        WHEN 'U' THEN (SELECT MIN(u.ProductUnitID) FROM ProductUnits u WHERE u.Name = Name)
+        WHEN 'UI' THEN (SELECT MIN(u.UserID) FROM Users u WHERE u.SupplierID = Name)
+    END, 0);
 END //
 
 DELIMITER ;
