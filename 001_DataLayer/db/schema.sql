@@ -16,7 +16,8 @@ CREATE TABLE IF NOT EXISTS Customers (
     SalesEmail VARCHAR(200),
     SupportEmail VARCHAR(200),
     Website VARCHAR(200),
-    ImageName VARCHAR(200)
+    ImageName VARCHAR(200),
+    VATPercentage DOUBLE
 );
 
 CREATE TABLE IF NOT EXISTS Users (
@@ -337,6 +338,53 @@ CREATE TABLE IF NOT EXISTS Suppliers (
     Name VARCHAR(200) NOT NULL,
     QualityLevel INT,
     TreatDeliveryWeeksAsDaysForISPs BOOLEAN NOT NULL DEFAULT FALSE
+);
+
+CREATE TABLE IF NOT EXISTS Countries (
+    Code VARCHAR(10) PRIMARY KEY,
+    Name VARCHAR(100) NOT NULL
+);
+INSERT IGNORE INTO Countries (Code, Name) VALUES ('IN', 'India'), ('CN', 'China'), ('DE', 'Germany'), ('DK', 'Denmark'), ('US', 'United States');
+
+-- Joint production runs of a product: orders join a run until its production date, and the
+-- quantity ordered so far sets the price tier.
+CREATE TABLE IF NOT EXISTS ProductionLines (
+    ProductionLineID INT AUTO_INCREMENT PRIMARY KEY,
+    ProductID INT NOT NULL,
+    ProductionDate DATETIME,
+    DeliveryDate DATETIME,
+    NearestDeliveryDate DATETIME,
+    OrderedQuantity INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE IF NOT EXISTS ProductionLinePrices (
+    ProductionLinePriceID INT AUTO_INCREMENT PRIMARY KEY,
+    ProductionLineID INT NOT NULL,
+    MinimumQuantity INT NOT NULL,
+    MaximumQuantity INT NOT NULL,
+    Price DECIMAL(18,4) NOT NULL
+);
+
+CREATE TABLE IF NOT EXISTS ProductionLinePrintPrices (
+    ProductionLinePrintPriceID INT AUTO_INCREMENT PRIMARY KEY,
+    ProductionLinePriceID INT NOT NULL,
+    LogoTypeID INT NOT NULL,
+    NumberOfColors INT NOT NULL,
+    LogoPositionID INT,
+    LogoMaxAreaID INT,
+    Price DECIMAL(18,4) NOT NULL,
+    isFixedLogo BOOLEAN NOT NULL DEFAULT FALSE
+);
+
+-- The logo a customer has fixed for a product in a campaign: its print price goes on the tiers.
+CREATE TABLE IF NOT EXISTS CustomerProductFixedLogos (
+    CustomerID INT NOT NULL,
+    CampaignId INT NOT NULL,
+    ProductID INT NOT NULL,
+    LogoTypeID INT NOT NULL,
+    NumberOfColors INT NOT NULL,
+    LogoPositionID INT,
+    LogoMaxAreaID INT
 );
 
 -- Customer_Products: the web shops a product is shown on (none: every shop).
@@ -1234,6 +1282,84 @@ BEGIN
         WHEN 'U' THEN (SELECT MIN(u.ProductUnitID) FROM ProductUnits u WHERE u.Name = Name)
         WHEN 'UI' THEN (SELECT MIN(u.UserID) FROM Users u WHERE u.SupplierID = Name)
     END, 0);
+END //
+
+-- The campaign preview: 12 result sets, in the order of CampaignBO.GetCampaignProductList's
+-- TableMappings. Products are the campaign's, not excluded, shown on the customer's shop; a
+-- product's priority production line is its next run that has not started.
+CREATE OR REPLACE PROCEDURE CampaignProduct(IN CampaignId INT, IN CustomerID INT)
+BEGIN
+    CREATE OR REPLACE TEMPORARY TABLE PreviewProducts (
+        ProductID INT PRIMARY KEY, CampaignId INT, ProductIdManual VARCHAR(100), SupplierQualityLevel INT, ParentProductID INT,
+        StockParentProductID INT, StockParentProductDiscontinuedDate DATETIME, ProductName TEXT, SupplierID INT, ImageName VARCHAR(200),
+        ProductCardLabel TEXT, ProductUnitName VARCHAR(50), CurrencyCode VARCHAR(3), DeliveryWeeksFrom INT, DeliveryWeeksTo INT,
+        MinimumOrder INT, isInternalStockProduct BOOLEAN, StockBalance INT, PriorityProductProductionLineID INT, ProductionDate DATETIME,
+        DeliveryDate DATETIME, NearestDeliveryDate DATETIME, OrderedQuantity INT NOT NULL DEFAULT 0, TransportationOriginCountryCode VARCHAR(10),
+        TransportationOriginCountryName VARCHAR(100), isMarketingProduct BOOLEAN, BrandId INT, BrandName VARCHAR(200), ParentStockBalance INT,
+        ParentOnStockFromDate DATETIME, TreatDeliveryWeeksAsDaysForISPs BOOLEAN, ProductNewEndDate DATETIME, ProductDiscountEndDate DATETIME,
+        ProductDiscountPercentage INT, VATPercentage DOUBLE);
+    INSERT INTO PreviewProducts (ProductID, CampaignId, ProductIdManual, ParentProductID, StockParentProductID, SupplierID, ImageName,
+        DeliveryWeeksFrom, DeliveryWeeksTo, MinimumOrder, isInternalStockProduct, StockBalance, TransportationOriginCountryCode,
+        isMarketingProduct, BrandId, ProductNewEndDate, ProductDiscountEndDate, ProductDiscountPercentage, PriorityProductProductionLineID)
+    SELECT DISTINCT p.ProductID, CampaignId, p.ProductIdManual, p.ParentProductID, p.StockParentProductID, p.SupplierID, p.ImageName,
+        p.DeliveryWeeksFrom, p.DeliveryWeeksTo, p.MinimumOrder, p.isInternalStockProduct, p.StockBalance, p.TransportationOriginCountryCode,
+        p.isMarketingProduct, p.BrandId, p.ProductNewEndDate, p.ProductDiscountEndDate, p.ProductDiscountPercentage,
+        (SELECT pl.ProductionLineID FROM ProductionLines pl WHERE pl.ProductID = p.ProductID AND pl.ProductionDate >= CURDATE()
+         ORDER BY pl.ProductionDate, pl.ProductionLineID LIMIT 1)
+    FROM CampaignProducts cp JOIN Products p ON p.ProductID = cp.ProductId AND NOT p.isDeleted
+    WHERE cp.CampaignId = CampaignId AND NOT cp.IsExcluded
+      AND (NOT EXISTS (SELECT 1 FROM ProductCustomers pc WHERE pc.ProductID = p.ProductID)
+           OR EXISTS (SELECT 1 FROM ProductCustomers pc WHERE pc.ProductID = p.ProductID AND pc.CustomerID = CustomerID));
+    UPDATE PreviewProducts pp
+        LEFT JOIN Suppliers s ON s.SupplierID = pp.SupplierID
+        LEFT JOIN ProductUnits u ON u.ProductUnitID = (SELECT p.ProductUnitID FROM Products p WHERE p.ProductID = pp.ProductID)
+        LEFT JOIN Currencies cu ON cu.CurrencyID = (SELECT p.CurrencyID FROM Products p WHERE p.ProductID = pp.ProductID)
+        LEFT JOIN Countries co ON co.Code = pp.TransportationOriginCountryCode
+        LEFT JOIN Brands b ON b.BrandId = pp.BrandId
+        LEFT JOIN Products parent ON parent.ProductID = COALESCE(pp.ParentProductID, pp.StockParentProductID)
+        LEFT JOIN ProductionLines pl ON pl.ProductionLineID = pp.PriorityProductProductionLineID
+    SET pp.SupplierQualityLevel = s.QualityLevel, pp.TreatDeliveryWeeksAsDaysForISPs = COALESCE(s.TreatDeliveryWeeksAsDaysForISPs, FALSE),
+        pp.ProductUnitName = u.Name, pp.CurrencyCode = cu.Code, pp.TransportationOriginCountryName = co.Name, pp.BrandName = b.Name,
+        pp.ParentStockBalance = parent.StockBalance, pp.ParentOnStockFromDate = parent.OnStockFromDate,
+        pp.StockParentProductDiscontinuedDate = (SELECT sp.DiscontinuedDate FROM Products sp WHERE sp.ProductID = pp.StockParentProductID),
+        pp.ProductionDate = pl.ProductionDate, pp.DeliveryDate = pl.DeliveryDate, pp.NearestDeliveryDate = pl.NearestDeliveryDate,
+        pp.OrderedQuantity = COALESCE(pl.OrderedQuantity, 0),
+        pp.VATPercentage = (SELECT c.VATPercentage FROM Customers c WHERE c.CustomerID = CustomerID),
+        pp.ProductName = (SELECT t.PropertyValue FROM Translations t WHERE t.ObjectType = 'Products' AND t.ObjectID = pp.ProductID
+            AND t.PropertyName = 'ProductName' ORDER BY t.LanguageID LIMIT 1),
+        pp.ProductCardLabel = (SELECT t.PropertyValue FROM Translations t WHERE t.ObjectType = 'Products' AND t.ObjectID = pp.ProductID
+            AND t.PropertyName = 'ProductCardLabel' ORDER BY t.LanguageID LIMIT 1);
+
+    CREATE OR REPLACE TEMPORARY TABLE PreviewMaster (CampaignId INT, CampaignDesc VARCHAR(1000), ValidFrom DATETIME, ValidTo DATETIME,
+        CampaignName VARCHAR(200), NumberOfProducts INT, UnitRate DECIMAL(18,2), ProductType VARCHAR(100), Product VARCHAR(200), CampaignPoint INT);
+    INSERT INTO PreviewMaster
+    SELECT c.CampaignId, c.CampaignDesc, c.ValidFrom, c.ValidTo, c.CampaignName, (SELECT COUNT(*) FROM PreviewProducts), c.UnitRate,
+        c.ProductType, c.Product, c.CampaignPoint
+    FROM Campaigns c WHERE c.CampaignId = CampaignId;
+
+    SELECT * FROM PreviewMaster;
+    SELECT * FROM PreviewProducts ORDER BY ProductID;
+    SELECT CampaignId, p.ProductID, p.ProductPriceID, p.MinimumQuantity, p.MaximumQuantity, p.Price FROM ProductPrices p
+    WHERE p.ProductID IN (SELECT pp.ProductID FROM PreviewProducts pp) OR p.ProductID IN (SELECT pp.ParentProductID FROM PreviewProducts pp)
+    ORDER BY p.ProductID, p.MinimumQuantity;
+    SELECT f.CampaignId, f.ProductID, f.LogoTypeID, f.NumberOfColors, f.LogoPositionID, f.LogoMaxAreaID FROM CustomerProductFixedLogos f
+    WHERE f.CampaignId = CampaignId AND f.CustomerID = CustomerID;
+    SELECT p.ProductID, pr.ProductPriceID, pr.LogoTypeID, pr.NumberOfColors, pr.LogoPositionID, pr.LogoMaxAreaID, pr.Price, pr.isFixedLogo
+    FROM ProductPrintPrices pr JOIN ProductPrices p ON p.ProductPriceID = pr.ProductPriceID
+    WHERE p.ProductID IN (SELECT pp.ProductID FROM PreviewProducts pp);
+    SELECT CampaignId, l.ProductionLineID, l.ProductionLinePriceID, l.MinimumQuantity, l.MaximumQuantity, l.Price FROM ProductionLinePrices l
+    WHERE l.ProductionLineID IN (SELECT pp.PriorityProductProductionLineID FROM PreviewProducts pp) ORDER BY l.ProductionLineID, l.MinimumQuantity;
+    SELECT l.ProductionLineID, pr.ProductionLinePriceID, pr.LogoTypeID, pr.NumberOfColors, pr.LogoPositionID, pr.LogoMaxAreaID, pr.Price, pr.isFixedLogo
+    FROM ProductionLinePrintPrices pr JOIN ProductionLinePrices l ON l.ProductionLinePriceID = pr.ProductionLinePriceID
+    WHERE l.ProductionLineID IN (SELECT pp.PriorityProductProductionLineID FROM PreviewProducts pp);
+    SELECT t.TranslationID, t.LanguageID, t.LanguageCode, t.ObjectID, t.ObjectType, t.PropertyName, t.PropertyValue FROM Translations t
+    WHERE t.ObjectType = 'Campaigns' AND t.ObjectID = CampaignId;
+    SELECT c.ProductID, c.ProductColorID, c.MOQ FROM ProductColors c WHERE c.ProductID IN (SELECT pp.ProductID FROM PreviewProducts pp);
+    SELECT f.ProductID, f.FutureStockID, f.Value, f.Date FROM ProductFutureStocks f
+    WHERE f.ProductID IN (SELECT pp.ProductID FROM PreviewProducts pp) ORDER BY f.ProductID, f.Date;
+    SELECT f.ProductID, f.FutureStockID, f.Value, f.Date FROM ProductFutureStocks f
+    WHERE f.ProductID IN (SELECT COALESCE(pp.ParentProductID, pp.StockParentProductID) FROM PreviewProducts pp) ORDER BY f.ProductID, f.Date;
+    SELECT d.ProductID, d.ProductDownloadID, d.URL FROM ProductDownloads d WHERE d.ProductID IN (SELECT pp.ProductID FROM PreviewProducts pp);
 END //
 
 DELIMITER ;
