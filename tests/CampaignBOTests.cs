@@ -58,7 +58,7 @@ namespace Tests
         public async Task Campaign_products_are_linked_excluded_deleted_and_counted()
         {
             int campaignId = await NewCampaign();
-            int[] products = Enumerable.Range(0, 3).Select(_ => Db.Insert("INSERT INTO Products (SupplierID) VALUES (1)")).ToArray();
+            int[] products = Enumerable.Range(0, 3).Select(_ => Db.Product()).ToArray();
             foreach (int productId in products)
                 Assert.True(await campaigns.CreateCampaignProduct(productId, campaignId, 1) > 0);
             Assert.True(await campaigns.ExcludeProductAll(products[0], campaignId, 2) > 0);

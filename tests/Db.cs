@@ -29,7 +29,12 @@ namespace Tests
         public static int Customer(string name, string domain) =>
             Insert("INSERT INTO Customers (Name, CompanyName, DomainName) VALUES (@p0, @p0, @p1)", name, domain);
 
-        public static int User(int customerId, string userName, string email, string phone) =>
-            Insert("INSERT INTO Users (CustomerID, UserName, Email, PhoneNumber) VALUES (@p0, @p1, @p2, @p3)", customerId, userName, email, phone);
+        /// <summary>A user, written as the bulk user jobs write them.</summary>
+        public static int User(int customerId, string userName, string email, string phone, int? supplierId = null) =>
+            new DataLayer.Users().createUser(new Models.User { CustomerID = customerId, UserName = userName, Email = email, PhoneNumber = phone, SupplierID = supplierId });
+
+        /// <summary>A product, written as the bulk product job writes them.</summary>
+        public static int Product(int? brandId = null) =>
+            new DataLayer.Products().createProduct(new Models.Product { ProductIdManual = Unique("P"), Brand = brandId, ProductBulkUploadID = 1 }).Value;
     }
 }

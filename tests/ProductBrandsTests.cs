@@ -42,7 +42,7 @@ namespace Tests
         {
             int brandId = brands.CreateBrand(Brand(Db.Unique("Brand")));
             int customerId = Db.Customer("Shop C", "c.example.com");
-            int[] products = Enumerable.Range(0, 4).Select(_ => Db.Insert("INSERT INTO Products (BrandId) VALUES (@p0)", brandId)).ToArray();
+            int[] products = Enumerable.Range(0, 4).Select(_ => Db.Product(brandId)).ToArray();
             foreach (int productId in products)
                 Db.Insert("INSERT INTO CampaignProducts (CampaignId, ProductId, UserId) VALUES (9001, @p0, 1)", productId);
             Db.Insert("INSERT INTO CampaignProducts (CampaignId, ProductId, UserId, IsExcluded) VALUES (9001, @p0, 7, TRUE)", products[1]);

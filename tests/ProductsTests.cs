@@ -51,7 +51,7 @@ namespace Tests
         public async Task A_zipped_sheet_of_two_rows_creates_two_products()
         {
             var supplier = Supplier();
-            int userId = Db.Insert("INSERT INTO Users (CustomerID, UserName, SupplierID) VALUES (1, @p0, @p1)", Db.Unique("s"), supplier.supplierId);
+            int userId = Db.User(1, Db.Unique("s"), null, null, supplier.supplierId);
             string first = Db.Unique("P"), second = Db.Unique("P");
             byte[] zip = Zip("products.xlsx", Xlsx.Sheet(Xlsx.Row(Width), ProductRow("Mug", first, supplier.name), ProductRow("Pen", second, supplier.name)));
 
