@@ -19,7 +19,6 @@ namespace Models
         public string LanguageCode { get; set; }
         public string CompanyName { get; set; }
         public string PhoneNumber { get; set; }
-        public string ContactNumber { get; set; }
         public string Email { get; set; }
         public string EmailForInvoices { get; set; }
         public string Address { get; set; }
