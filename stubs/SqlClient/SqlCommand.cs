@@ -21,7 +21,7 @@ namespace System.Data.SqlClient
             this.connection = connection;
         }
 
-        public CommandType CommandType { get; set; } = CommandType.Text;
+        public CommandType CommandType { get; set; }
         public string CommandText { get; set; }
         public SqlParameterCollection Parameters { get; } = new SqlParameterCollection();
 
@@ -77,14 +77,8 @@ namespace System.Data.SqlClient
 
         private MySqlCommand Build()
         {
+            // The DataLayer runs stored procedures only.
             var command = connection.Inner.CreateCommand();
-            if (CommandType != CommandType.StoredProcedure)
-            {
-                command.CommandText = CommandText;
-                foreach (var p in Parameters)
-                    command.Parameters.AddWithValue("@" + p.ParameterName.TrimStart('@'), ToDbValue(p));
-                return command;
-            }
             string name = CommandText.Replace("[dbo].", "").Replace("dbo.", "").Replace("[", "").Replace("]", "");
             var given = Parameters.ToDictionary(p => p.Key);
             outParameters = new List<SqlParameter>();
