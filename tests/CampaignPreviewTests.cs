@@ -129,15 +129,17 @@ namespace Tests
         }
 
         [Fact]
-        public async Task New_and_discounted_flags_follow_their_end_dates()
+        public async Task New_and_discounted_flags_follow_their_end_dates_and_a_product_without_a_brand_has_brand_0()
         {
             int current = Product(p => { p.ProductNewEndDate = Today.AddDays(1); p.ProductDiscountPercentage = 15; });
             int ended = Product(p => { p.ProductNewEndDate = Today.AddDays(-1); p.ProductDiscountPercentage = 10; p.ProductDiscountEndDate = Today.AddDays(-1); });
+            int brandless = Db.Product();
 
-            var products = await Preview(await Campaign(current, ended), Customer(null));
+            var products = await Preview(await Campaign(current, ended, brandless), Customer(null));
 
             Assert.Equal((true, true, 15), (products[current].isNewProduct, products[current].isDiscountedProduct, products[current].DiscountPercentage.Value));
             Assert.Equal((false, false), (products[ended].isNewProduct, products[ended].isDiscountedProduct));
+            Assert.Equal((BrandId, 0), (products[current].BrandId, products[brandless].BrandId));
         }
     }
 }

@@ -1303,7 +1303,7 @@ BEGIN
         isMarketingProduct, BrandId, ProductNewEndDate, ProductDiscountEndDate, ProductDiscountPercentage, PriorityProductProductionLineID)
     SELECT DISTINCT p.ProductID, CampaignId, p.ProductIdManual, p.ParentProductID, p.StockParentProductID, p.SupplierID, p.ImageName,
         p.DeliveryWeeksFrom, p.DeliveryWeeksTo, p.MinimumOrder, p.isInternalStockProduct, p.StockBalance, p.TransportationOriginCountryCode,
-        p.isMarketingProduct, p.BrandId, p.ProductNewEndDate, p.ProductDiscountEndDate, p.ProductDiscountPercentage,
+        p.isMarketingProduct, COALESCE(p.BrandId, 0), p.ProductNewEndDate, p.ProductDiscountEndDate, p.ProductDiscountPercentage,
         (SELECT pl.ProductionLineID FROM ProductionLines pl WHERE pl.ProductID = p.ProductID AND pl.ProductionDate >= CURDATE()
          ORDER BY pl.ProductionDate, pl.ProductionLineID LIMIT 1)
     FROM CampaignProducts cp JOIN Products p ON p.ProductID = cp.ProductId AND NOT p.isDeleted
