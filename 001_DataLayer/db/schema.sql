@@ -1099,15 +1099,6 @@ BEGIN
             ParentUID VARCHAR(36) PATH '$.ParentUID',
             UID VARCHAR(36) PATH '$.UID')) j JOIN ProductPrices pp ON pp.UID = j.ParentUID;
 
-    INSERT INTO Translations (LanguageID, LanguageCode, ObjectID, ObjectType, PropertyName, PropertyValue)
-    SELECT j.LanguageID, j.LanguageCode, x.ProductPrintPriceID, 'ProductPrintPrices', j.PropertyName, j.PropertyValue
-    FROM JSON_TABLE(COALESCE(ProductPrintPricesTranslationsTableParameter, '[]'), '$[*]' COLUMNS (
-            LanguageID INT PATH '$.LanguageID',
-            LanguageCode VARCHAR(10) PATH '$.LanguageCode',
-            PropertyName VARCHAR(100) PATH '$.PropertyName',
-            PropertyValue TEXT PATH '$.PropertyValue',
-            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductPrintPrices x ON x.UID = j.ParentUID;
-
     INSERT INTO ProductPriceSupplierProfits (ProductPriceID, CustomerID, SupplierProfitPercentage)
     SELECT pp.ProductPriceID, j.CustomerID, j.SupplierProfitPercentage
     FROM JSON_TABLE(COALESCE(ProductPriceSupplierProfitsTableParameter, '[]'), '$[*]' COLUMNS (
@@ -1139,28 +1130,10 @@ BEGIN
             ShowInProductDetails VARCHAR(50) PATH '$.ShowInProductDetails',
             UID VARCHAR(36) PATH '$.UID')) j;
 
-    INSERT INTO Translations (LanguageID, LanguageCode, ObjectID, ObjectType, PropertyName, PropertyValue)
-    SELECT j.LanguageID, j.LanguageCode, x.ProductImageID, 'ProductImages', j.PropertyName, j.PropertyValue
-    FROM JSON_TABLE(COALESCE(ProductImagesTranslationsTableParameter, '[]'), '$[*]' COLUMNS (
-            LanguageID INT PATH '$.LanguageID',
-            LanguageCode VARCHAR(10) PATH '$.LanguageCode',
-            PropertyName VARCHAR(100) PATH '$.PropertyName',
-            PropertyValue TEXT PATH '$.PropertyValue',
-            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductImages x ON x.UID = j.ParentUID;
-
     INSERT INTO ProductCertificates (ProductID, FileName, UID)
     SELECT ProductID, j.FileName, j.UID FROM JSON_TABLE(COALESCE(ProductCertificatesTableParameter, '[]'), '$[*]' COLUMNS (
             FileName VARCHAR(500) PATH '$.FileName',
             UID VARCHAR(36) PATH '$.UID')) j;
-
-    INSERT INTO Translations (LanguageID, LanguageCode, ObjectID, ObjectType, PropertyName, PropertyValue)
-    SELECT j.LanguageID, j.LanguageCode, x.ProductCertificateID, 'ProductCertificates', j.PropertyName, j.PropertyValue
-    FROM JSON_TABLE(COALESCE(ProductCertificatesTranslationsTableParameter, '[]'), '$[*]' COLUMNS (
-            LanguageID INT PATH '$.LanguageID',
-            LanguageCode VARCHAR(10) PATH '$.LanguageCode',
-            PropertyName VARCHAR(100) PATH '$.PropertyName',
-            PropertyValue TEXT PATH '$.PropertyValue',
-            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductCertificates x ON x.UID = j.ParentUID;
 
     INSERT INTO ProductFutureStocks (ProductID, Value, Date, UID)
     SELECT ProductID, j.Value, TextToDate(j.Date), j.UID FROM JSON_TABLE(COALESCE(FutureStockTableParameter, '[]'), '$[*]' COLUMNS (
@@ -1168,28 +1141,29 @@ BEGIN
             Date VARCHAR(50) PATH '$.Date',
             UID VARCHAR(36) PATH '$.UID')) j;
 
-    INSERT INTO Translations (LanguageID, LanguageCode, ObjectID, ObjectType, PropertyName, PropertyValue)
-    SELECT j.LanguageID, j.LanguageCode, x.FutureStockID, 'ProductFutureStocks', j.PropertyName, j.PropertyValue
-    FROM JSON_TABLE(COALESCE(FutureStockTranslationsTableParameter, '[]'), '$[*]' COLUMNS (
-            LanguageID INT PATH '$.LanguageID',
-            LanguageCode VARCHAR(10) PATH '$.LanguageCode',
-            PropertyName VARCHAR(100) PATH '$.PropertyName',
-            PropertyValue TEXT PATH '$.PropertyValue',
-            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductFutureStocks x ON x.UID = j.ParentUID;
-
     INSERT INTO ProductDownloads (ProductID, URL, UID)
     SELECT ProductID, j.URL, j.UID FROM JSON_TABLE(COALESCE(ProductDownloadsTableParameter, '[]'), '$[*]' COLUMNS (
             URL VARCHAR(500) PATH '$.URL',
             UID VARCHAR(36) PATH '$.UID')) j;
 
+    -- Translations of the print prices, images, certificates, future stock and downloads:
+    -- each finds its row by the UID the row was written with and keeps the ObjectType it came with.
     INSERT INTO Translations (LanguageID, LanguageCode, ObjectID, ObjectType, PropertyName, PropertyValue)
-    SELECT j.LanguageID, j.LanguageCode, x.ProductDownloadID, 'ProductDownloads', j.PropertyName, j.PropertyValue
-    FROM JSON_TABLE(COALESCE(ProductDownloadsTranslationsTableParameter, '[]'), '$[*]' COLUMNS (
+    SELECT j.LanguageID, j.LanguageCode, x.ObjectID, j.ObjectType, j.PropertyName, j.PropertyValue
+    FROM JSON_TABLE(JSON_MERGE_PRESERVE(COALESCE(ProductPrintPricesTranslationsTableParameter, '[]'), COALESCE(ProductImagesTranslationsTableParameter, '[]'),
+            COALESCE(ProductCertificatesTranslationsTableParameter, '[]'), COALESCE(FutureStockTranslationsTableParameter, '[]'),
+            COALESCE(ProductDownloadsTranslationsTableParameter, '[]')), '$[*]' COLUMNS (
             LanguageID INT PATH '$.LanguageID',
             LanguageCode VARCHAR(10) PATH '$.LanguageCode',
+            ObjectType VARCHAR(50) PATH '$.ObjectType',
             PropertyName VARCHAR(100) PATH '$.PropertyName',
             PropertyValue TEXT PATH '$.PropertyValue',
-            ParentUID VARCHAR(36) PATH '$.ParentUID')) j JOIN ProductDownloads x ON x.UID = j.ParentUID;
+            ParentUID VARCHAR(36) PATH '$.ParentUID')) j
+    JOIN (SELECT pp.ProductPrintPriceID AS ObjectID, pp.UID FROM ProductPrintPrices pp
+          UNION ALL SELECT i.ProductImageID, i.UID FROM ProductImages i
+          UNION ALL SELECT c.ProductCertificateID, c.UID FROM ProductCertificates c
+          UNION ALL SELECT f.FutureStockID, f.UID FROM ProductFutureStocks f
+          UNION ALL SELECT d.ProductDownloadID, d.UID FROM ProductDownloads d) x ON x.UID = j.ParentUID;
 
     INSERT INTO ProductSizes (ProductID, ProductSizeID, MOQ)
     SELECT ProductID, j.ProductSizeID, j.MOQ FROM JSON_TABLE(COALESCE(ProductSizesTableParameter, '[]'), '$[*]' COLUMNS (
