@@ -80,7 +80,7 @@ namespace Tests
         [Fact]
         public async Task A_production_line_sets_the_tier_the_next_price_drop_and_the_last_chance()
         {
-            int soon = Product(p => p.MinimumOrder = 50), later = Product(p => p.MinimumOrder = 50);
+            int soon = Product(p => p.MinimumOrder = 50), later = Product(p => p.MinimumOrder = null);
             foreach (var (productId, days, ordered) in new[] { (soon, 2, 100), (later, 10, 300) })
             {
                 int lineId = Db.Insert("INSERT INTO ProductionLines (ProductID, ProductionDate, OrderedQuantity) VALUES (@p0, @p1, @p2)", productId, Today.AddDays(days), ordered);
@@ -92,7 +92,7 @@ namespace Tests
             ProductPreview first = products[soon], second = products[later];
             Assert.Equal(new decimal?[] { 5m, 4m }, Prices(first));
             Assert.Equal((150, 60, 100, true, 1), (first.OrderedQuantityPlusMOQ.Value, first.NextPriceDropPercentage.Value, first.NextPriceDropQuantity.Value, first.LastChanceToOrder, first.DaysOnlineToJoin.Value));
-            Assert.Equal((100, 0, false), (second.NextPriceDropPercentage.Value, second.NextPriceDropQuantity.Value, second.LastChanceToOrder));
+            Assert.Equal((300, 100, 0, false), (second.OrderedQuantityPlusMOQ.Value, second.NextPriceDropPercentage.Value, second.NextPriceDropQuantity.Value, second.LastChanceToOrder));
         }
 
         [Fact]

@@ -61,6 +61,8 @@ namespace Tests
             Assert.Equal(userName + "@example.com", contact.Rows.Cast<DataRow>().Single()["Email"]);
             Assert.Equal("Shop One", await contacts.GetCustomerName(userId));
             Assert.Equal("Shop One", await contacts.GetCustomerNameByUserName(userName));
+            Assert.Equal("", await contacts.GetCustomerName(-1));
+            Assert.Equal("", await contacts.GetCustomerNameByUserName(Db.Unique("nobody")));
             Assert.Equal(userName, contacts.getUserNamebyEmailLogin(userName + "@example.com").Rows[0]["UserName"]);
         }
 

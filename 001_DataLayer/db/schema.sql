@@ -604,8 +604,12 @@ BEGIN
     END IF;
 END //
 
-CREATE OR REPLACE PROCEDURE GetBrands()
-BEGIN SELECT b.Name, b.Description, b.IsActive, b.BrandId, b.ImageName, b.BrandEmailId FROM Brands b ORDER BY b.Name; END //
+-- A page (PageIndex from 1) of the brands.
+CREATE OR REPLACE PROCEDURE GetBrands(IN PageIndex INT, IN PageSize INT)
+BEGIN
+    DECLARE skipped INT DEFAULT (GREATEST(PageIndex, 1) - 1) * PageSize;
+    SELECT b.Name, b.Description, b.IsActive, b.BrandId, b.ImageName, b.BrandEmailId FROM Brands b ORDER BY b.Name LIMIT skipped, PageSize;
+END //
 
 CREATE OR REPLACE PROCEDURE GetBrandsList(IN BrandName VARCHAR(200))
 BEGIN SELECT b.Name, b.Description, b.IsActive, b.BrandId, b.ImageName, b.BrandEmailId FROM Brands b WHERE b.Name LIKE CONCAT('%', BrandName, '%') ORDER BY b.Name; END //

@@ -934,8 +934,8 @@ namespace DataLayer
                 }
                 else
                 {
-                    // This is null if either OrderedQuantity or MinimumOrder is null.
-                    objProduct.OrderedQuantityPlusMOQ = objProduct.OrderedQuantity + objProduct.MinimumOrder;
+                    // A null MinimumOrder counts as 0.
+                    objProduct.OrderedQuantityPlusMOQ = objProduct.OrderedQuantity + (objProduct.MinimumOrder ?? 0);
                     if (objProduct.ProductionDate != null)
                         objProduct.DaysOnlineToJoin = (objProduct.ProductionDate.Value.Date - DateTime.Now.Date).Days - 1;
 

@@ -356,9 +356,9 @@ namespace DataLayer
                 // fails.
                 command.Parameters.Add(new System.Data.SqlClient.SqlParameter("UserId", UserId));
                 var ResultObj = await command.ExecuteScalarAsync();
-                // ResultObj is null when the procedure returns no row, so an unknown user raises
-                // NullReferenceException here instead of returning an empty string.
-                Result = ResultObj.ToString();
+                // ResultObj is null when the procedure returns no row; Convert.ToString maps it
+                // to an empty string.
+                Result = Convert.ToString(ResultObj);
             }
             catch (Exception ex)
             {
@@ -371,7 +371,7 @@ namespace DataLayer
             return Result;
         }
         /// <summary>
-        /// Same as GetCustomerName but looked up by UserName; the same no-row exception applies.
+        /// Same as GetCustomerName but looked up by UserName; an unknown user gives an empty string.
         /// </summary>
         public async Task<string> GetCustomerNameByUserName(string UserName)
         {
@@ -384,7 +384,7 @@ namespace DataLayer
                 command.CommandText = "[dbo].[GetCustomerNameByUserName]";
                 command.Parameters.Add(new System.Data.SqlClient.SqlParameter("UserName", UserName));
                var ResultObj = await command.ExecuteScalarAsync();
-                Result = ResultObj.ToString();
+                Result = Convert.ToString(ResultObj);
             }
             catch (Exception ex)
             {

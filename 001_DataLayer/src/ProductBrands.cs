@@ -49,8 +49,7 @@ namespace DataLayer
         }
 
         /// <summary>
-        /// PageIndex and PageSize are accepted but not passed to GetBrands, so every brand is
-        /// returned whatever the caller asks for.
+        /// One page of the brands: PageIndex (from 1) and PageSize are passed to GetBrands.
         /// </summary>
         public List<GetProductBrand> GetProductBrands(int PageIndex, int PageSize)
         {
@@ -62,6 +61,8 @@ namespace DataLayer
                 var command = Conn.CreateCommand();
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "[dbo].[GetBrands]";
+                command.Parameters.Add(new SqlParameter("PageIndex", PageIndex));
+                command.Parameters.Add(new SqlParameter("PageSize", PageSize));
                 using (var result = new SqlDataAdapter(command))
                 {
                     result.Fill(dtBrands);

@@ -852,7 +852,7 @@ namespace DataLayer
                         {
                             foreach (Translation translationRow in productDownloadsRow.Translations)
                             {
-                                productDownloadsTranslationsTable.Rows.Add(null, translationRow.LanguageID, translationRow.LanguageCode, null, "ProductDownloads", translationRow.PropertyName, Utils.EmptyString2DBNull(translationRow.PropertyValue), UID, translationRow.Action.ToString().ToLower());
+                                productDownloadsTranslationsTable.Rows.Add(null, translationRow.LanguageID, translationRow.LanguageCode, null, "ProductDownloads", translationRow.PropertyName, Utils.EmptyString2DBNull(translationRow.PropertyValue), UID, productDownloadsRow.Action.ToString().ToLower());
                             }
                         }
                     }
