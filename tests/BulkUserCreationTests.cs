@@ -83,16 +83,19 @@ namespace Tests
         }
 
         [Fact]
-        public async Task A_sheet_in_the_first_layout_comes_back_with_each_rows_error()
+        public async Task A_sheet_in_the_first_layout_creates_its_users_and_reports_each_rows_error()
         {
-            string userName = Db.Unique("u");
-            byte[] sheet = Xlsx.Sheet(Xlsx.Row(34), Xlsx.Row(34, (0, userName), (1, "Full Name"), (2, "secret"), (5, "User"), (9, "9300000009"), (10, userName + "@example.com"), (31, "10")));
+            int customerId = Db.Customer("Shop F", "f.example.com");
+            string userName = Db.Unique("u"), noPhone = Db.Unique("u");
+            byte[] sheet = Xlsx.Sheet(Xlsx.Row(34), Xlsx.Row(34, (0, userName), (1, "Full Name"), (2, "secret"), (5, "User"), (9, "9300000009"), (10, userName + "@example.com"), (31, "10")),
+                Xlsx.Row(34, (0, noPhone), (1, "Other Name"), (2, "secret"), (5, "User"), (10, noPhone + "@example.com"), (31, "10")));
 
-            var result = JObject.Parse(await (await Upload("api/1/BulkCreation/BulkUserCreation", sheet, "users.xlsx", "1")).Content.ReadAsStringAsync());
+            var result = JObject.Parse(await (await Upload("api/1/BulkCreation/BulkUserCreation", sheet, "users.xlsx", customerId.ToString())).Content.ReadAsStringAsync());
 
             Assert.True(result["IsSuccess"].Value<bool>());
             var error = Assert.Single(result["creationError"]);
-            Assert.Equal((userName, "FirstName Should Not be Empty"), ((string)error["UserName"], (string)error["Error"]));
+            Assert.Equal((noPhone, "PhoneNumber Should Not be Empty"), ((string)error["UserName"], (string)error["Error"]));
+            Assert.Equal(1L, Db.Scalar("SELECT COUNT(*) FROM Users WHERE CustomerID = @p0 AND UserName = @p1 AND FirstName = 'Full' AND LastName = 'Name'", customerId, userName));
         }
     }
 }

@@ -98,13 +98,16 @@ namespace Tests
         }
 
         [Fact]
-        public void No_payment_or_another_orders_payment_records_nothing()
+        public void No_payment_or_another_orders_payment_records_nothing_and_a_capture_that_cannot_be_recorded_is_an_error()
         {
-            string orderId = Db.Unique("order"), paymentId = Db.Unique("pay_");
+            string orderId = Db.Unique("order"), paymentId = Db.Unique("pay_"), unrecorded = Db.Unique("pay_");
             Authorize(paymentId, "another-order", "card", 100);
+            Payment.Add(JObject.FromObject(new { id = unrecorded, status = "authorized", method = "upi", amount = 100, notes = new { ReferenceNumber = orderId } }));
 
             Assert.False(new PaymentController().RazorpayPostPayment(new PaymentRequest { OrderId = orderId, Razorpay_PaymentId = Db.Unique("pay_") }).IsSuccess);
             Assert.False(new PaymentController().RazorpayPostPayment(new PaymentRequest { OrderId = orderId, Razorpay_PaymentId = paymentId }).IsSuccess);
+            PaymentResponse failed = new PaymentController().RazorpayPostPayment(new PaymentRequest { OrderId = orderId, Razorpay_PaymentId = unrecorded });
+            Assert.Equal((false, "Error in Application. Please contact Administrator"), (failed.IsSuccess, failed.ErrorMessage));
             Assert.Equal(0L, Db.Scalar("SELECT COUNT(*) FROM PaymentInformation WHERE ClientCode = @p0", orderId));
         }
 
@@ -114,7 +117,7 @@ namespace Tests
             string orderId = Db.Unique("order"), paymentId = Db.Unique("pay_");
             Authorize(paymentId, orderId, "card", 1500);
 
-            new PaymentController().RazorPayFetchPayment();
+            Assert.Contains(new PaymentController().RazorPayFetchPayment(), p => (string)p.Attributes["id"] == paymentId);
 
             Assert.Equal("card_" + paymentId, Db.Scalar("SELECT BankTransactionId FROM PaymentInformation WHERE ClientCode = @p0", orderId));
             Assert.Equal("t", new PaymentController().VerifyPaymentStatus(orderId));

@@ -102,6 +102,7 @@ namespace WebService.Controllers
                 else
                 {
                     response = Request.CreateResponse(HttpStatusCode.BadRequest);
+                    throw new HttpResponseException(response);
                 }
 
                 return msg;
@@ -177,6 +178,8 @@ namespace WebService.Controllers
 
                                     objUser.UserName = dataTable.Rows[iRows][0].ToString();
                                     objUser.Name = dataTable.Rows[iRows][1].ToString();
+                                    objUser.FirstName = objUser.Name.Trim().Split(' ')[0];
+                                    objUser.LastName = objUser.Name.Trim().Substring(objUser.FirstName.Length).Trim();
                                     objUser.Password =  dataTable.Rows[iRows][2].ToString();
                                     objUser.Department = dataTable.Rows[iRows][3].ToString();
                                     objUser.JobPosition = dataTable.Rows[iRows][4].ToString();
@@ -710,6 +713,12 @@ namespace WebService.Controllers
 
                     string[] filePaths = Directory.GetFiles(folderName, "*.csv");
                     string[] xls = Directory.GetFiles(folderName, "*.xlsx");
+                    if (xls.Length == 0)
+                    {
+                        objBulkResponse.IsSuccess = false;
+                        objBulkResponse.ErrorMessage = "Invalid File.";
+                        return objBulkResponse;
+                    }
                     FileStream objFileStream = new FileStream(xls[0], FileMode.Open, FileAccess.ReadWrite);
                     if (file != null)
                     {
@@ -725,6 +734,7 @@ namespace WebService.Controllers
 
                         dataSet = excelReader.AsDataSet();
                         excelReader.Close();
+                        objFileStream.Dispose();
 
                         if (dataSet.Tables.Count > 0)
                         {
@@ -926,6 +936,7 @@ namespace WebService.Controllers
             }
             catch (Exception)
             {
+                throw;
             }
             return dtDate;
         }

@@ -189,11 +189,15 @@ namespace WebService.Controllers
                     }
                     catch (Exception ex)
                     {
+                        resp.ErrorMessage = "Error in Application. Please contact Administrator";
+                        CommonUtils.Log4NetWriteException("PaymentController::RazorpayPostPayment:: capture or record Exception", ex, "PelviLinBOPaymentExceptionLog");
                     }
                 }
             }
             catch (Exception ex)
             {
+                resp.ErrorMessage = "Error in Application. Please contact Administrator";
+                CommonUtils.Log4NetWriteException("PaymentController::RazorpayPostPayment:: fetch Exception", ex, "PelviLinBOPaymentExceptionLog");
             }
 
             return resp;
@@ -227,14 +231,15 @@ namespace WebService.Controllers
                     options.Add("skip", skipcount);
 
 
-                    resp = client.Payment.All(options);
+                    List<Payment> page = client.Payment.All(options);
+                    resp.AddRange(page);
 
-                    if (resp.Count > 0)
+                    if (page.Count > 0)
                     {
 
-                        skipcount += resp.Count;
+                        skipcount += page.Count;
                         t++;
-                        foreach (var s in resp)
+                        foreach (var s in page)
                         {
                             if (Convert.ToString(s.Attributes["status"]) == "authorized")
                             {
