@@ -734,7 +734,6 @@ namespace WebService.Controllers
 
                         dataSet = excelReader.AsDataSet();
                         excelReader.Close();
-                        objFileStream.Dispose();
 
                         if (dataSet.Tables.Count > 0)
                         {
