@@ -34,7 +34,7 @@ CREATE USER IF NOT EXISTS '$DB_USER'@'127.0.0.1' IDENTIFIED BY '$DB_PASSWORD';
 GRANT ALL ON \`$DB_NAME\`.* TO '$DB_USER'@'localhost';
 GRANT ALL ON \`$DB_NAME\`.* TO '$DB_USER'@'127.0.0.1';
 SQL
-    mysql -uroot "$DB_NAME" < "$top/001_DataLayer/db/schema.sql"
+    mysql -uroot "$DB_NAME" < "$top/DataLayer/db/schema.sql"
 }
 
 start_web() {
@@ -42,10 +42,10 @@ start_web() {
     mkdir -p "$RUN_DIR"/logs "$RUN_DIR"/mail "$RUN_DIR"/sms "$RUN_DIR"/files
     nohup python3 "$top/stubs/sms_gateway.py" "$SMS_GATEWAY_PORT" "$RUN_DIR/sms/messages.log" > "$RUN_DIR/logs/sms.log" 2>&1 &
     echo $! > "$RUN_DIR/sms.pid"
-    nohup fastcgi-mono-server4 /applications=/:"$top/002_WebServiceControllers" \
+    nohup fastcgi-mono-server4 /applications=/:"$top/WebService" \
         /socket=tcp:127.0.0.1:"$FASTCGI_PORT" > "$RUN_DIR/logs/fastcgi.log" 2>&1 &
     echo $! > "$RUN_DIR/fastcgi.pid"
-    sed -e "s#__PORT__#$PORT#; s#__FASTCGI_PORT__#$FASTCGI_PORT#; s#__ROOT__#$top/002_WebServiceControllers#; s#__RUN_DIR__#$RUN_DIR#g" \
+    sed -e "s#__PORT__#$PORT#; s#__FASTCGI_PORT__#$FASTCGI_PORT#; s#__ROOT__#$top/WebService#; s#__RUN_DIR__#$RUN_DIR#g" \
         "$top/deploy/nginx.conf" > "$RUN_DIR/nginx.conf"
     nginx -c "$RUN_DIR/nginx.conf"
     for _ in $(seq 60); do
@@ -67,7 +67,7 @@ stop_web() {
 case "${1:-start}" in
     start)
         install_missing
-        dotnet build "$top/002_WebServiceControllers/WebService.csproj" -c Release -v q -nologo
+        dotnet build "$top/WebService/WebService.csproj" -c Release -v q -nologo
         start_database
         start_web
         echo "Back end listening on http://127.0.0.1:$PORT/ (try /api/1/Payment/GetPaymentResponse?ReferenceNumber=1)"
