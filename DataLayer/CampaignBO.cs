@@ -131,7 +131,7 @@ namespace DataLayer
                         // becomes a URL built from the FilesURL40 setting plus "/CampaignIcon/".
                         // UnitRate is cast directly and IsActive and CampaignPoint are converted,
                         // so nulls in those columns throw.
-                        Campaign ObjProduct = new Campaign
+                        Campaign ObjCampaign = new Campaign
                         {
                             CampaignName = ds.Rows[i]["CampaignName"].ToString(),
                             CampaignDesc = ds.Rows[i]["CampaignDesc"].ToString(),
@@ -146,7 +146,7 @@ namespace DataLayer
                             CampaignPoint = Convert.ToInt32(ds.Rows[i]["CampaignPoint"]),
                             Aprovel = ds.Rows[i]["Aprovel"].ToString()
                         };
-                        List.Add(ObjProduct);
+                        List.Add(ObjCampaign);
                     }
                 }
             }
@@ -184,7 +184,7 @@ namespace DataLayer
                     {
                         // The mapping is the same as in GetCampaigns. The procedure may return
                         // more than one row, so a list is returned.
-                        Campaign ObjProduct = new Campaign
+                        Campaign ObjCampaign = new Campaign
                         {
                             CampaignName = ds.Rows[i]["CampaignName"].ToString(),
                             CampaignDesc = ds.Rows[i]["CampaignDesc"].ToString(),
@@ -199,7 +199,7 @@ namespace DataLayer
                             CampaignPoint = Convert.ToInt32(ds.Rows[i]["CampaignPoint"]),
                             Aprovel = ds.Rows[i]["Aprovel"].ToString()
                         };
-                        List.Add(ObjProduct);
+                        List.Add(ObjCampaign);
                     }
                 }
             }
@@ -430,7 +430,7 @@ namespace DataLayer
                     {
                         // BalancePoints, CampaignId and UserID are converted and throw on DBNull.
                         // The date fields are passed through as text.
-                        CampaingMappedUser ObjProduct = new CampaingMappedUser
+                        CampaingMappedUser ObjMappedUser = new CampaingMappedUser
                         {
                             BalancePoints = Convert.ToInt32(ds.Rows[i]["BalancePoints"]),
                             CampaignDesc = ds.Rows[i]["CampaignDesc"].ToString(),
@@ -442,7 +442,7 @@ namespace DataLayer
                             CampaignName = ds.Rows[i]["CampaignName"].ToString(),
                             Aprovel = ds.Rows[i]["Aprovel"].ToString()
                         };
-                        List.Add(ObjProduct);
+                        List.Add(ObjMappedUser);
                     }
                 }
             }
@@ -582,7 +582,7 @@ namespace DataLayer
                     {
                         // A null ProductCount becomes 0. TotalCount is read from every row, so
                         // each row carries the overall total for paging.
-                        CampaingMappedUser ObjProduct = new CampaingMappedUser
+                        CampaingMappedUser ObjMappedUser = new CampaingMappedUser
                         {
                             CampaignDesc = ds.Rows[i]["CampaignDesc"].ToString(),
                             CampaignExpiredFrom = ds.Rows[i]["ValidFrom"].ToString(),
@@ -598,7 +598,7 @@ namespace DataLayer
                             Aprovel = ds.Rows[i]["Aprovel"].ToString(),
                             TotalCount = Convert.ToInt32(ds.Rows[i]["TotalCount"])
                         };
-                        List.Add(ObjProduct);
+                        List.Add(ObjMappedUser);
                     }
                 }
             }
@@ -635,12 +635,12 @@ namespace DataLayer
                     for (int i = 0; i < ds.Rows.Count; i++)
                     {
                         // Reads the RatioMasterId and Name columns from the procedure's result.
-                        PriceRangeList ObjProduct = new PriceRangeList
+                        PriceRangeList ObjPriceRange = new PriceRangeList
                         {
                             PriceRangeId = Convert.ToInt32(ds.Rows[i]["RatioMasterId"]),
                             Name = ds.Rows[i]["Name"].ToString()
                         };
-                        List.Add(ObjProduct);
+                        List.Add(ObjPriceRange);
                     }
                 }
             }
@@ -712,7 +712,7 @@ namespace DataLayer
         /// </summary>
         public List<CampaignProduct> ProcessDataSet(DataSet ds, bool translations, int? pageSize, int? pageIndex)
         {
-            List<CampaignProduct> ObjOFDIModule = new List<CampaignProduct>();
+            List<CampaignProduct> lstCampaignProducts = new List<CampaignProduct>();
             CampaignProduct objItem;
 
             foreach (DataRow drProductBlock in ds.Tables["CampaignMaster"].Rows)
@@ -745,8 +745,8 @@ namespace DataLayer
                 objItem.Products = objItem.Products.OrderBy(a => a.Name).ToList();
 
                 // These are fixed at 0 and 5 for every campaign.
-                objItem.start = Convert.ToInt32(0);
-                objItem.end = Convert.ToInt32(5);
+                objItem.start = 0;
+                objItem.end = 5;
 
                 if (translations)
                 {
@@ -754,10 +754,10 @@ namespace DataLayer
                     objItem.Translations = new Translations().ProcessDataRows(ds.Tables["Translations"].Select(string.Format("ObjectID = {0}", (int)drProductBlock["CampaignId"])));
                 }
 
-                ObjOFDIModule.Add(objItem);
+                lstCampaignProducts.Add(objItem);
             }
 
-            return ObjOFDIModule;
+            return lstCampaignProducts;
         }
         /// <summary>
         /// Builds one ProductPreview per campaign product row. The price rows passed in are already
@@ -1138,7 +1138,7 @@ namespace DataLayer
                     {
                         // RewardId is parsed from text, so an empty value throws. Aprovel here is
                         // filled from the Status column.
-                        CampaingMappedUser ObjProduct = new CampaingMappedUser
+                        CampaingMappedUser ObjMappedUser = new CampaingMappedUser
                         {
                             BalancePoints = Convert.ToInt32(ds.Rows[i]["BalancePoints"]),
                             CampaignDesc = ds.Rows[i]["CampaignDesc"].ToString(),
@@ -1152,7 +1152,7 @@ namespace DataLayer
                             Icon = (ds.Rows[i]["Icon"] != DBNull.Value ? System.Configuration.ConfigurationManager.AppSettings["FilesURL40"] + "/CampaignIcon/" + ds.Rows[i]["Icon"].ToString() : null),
                             Aprovel = ds.Rows[i]["Status"].ToString()
                         };
-                        List.Add(ObjProduct);
+                        List.Add(ObjMappedUser);
                     }
                 }
             }

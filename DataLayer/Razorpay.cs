@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using Models;
-using System.Web.Script.Serialization;
 
 
 namespace DataLayer
@@ -20,7 +19,6 @@ namespace DataLayer
         /// </summary>
         public DataTable GetServiceForPennyDrop()
         {
-            string Result = string.Empty;
             DataTable dtResult = new DataTable();
             var Conn = OpenConnection();
             try
@@ -50,7 +48,6 @@ namespace DataLayer
         public string VerifyPaymentStatus(string OrderId)
         {
             string Result = string.Empty;
-            DataTable dtResult = new DataTable();
             var Conn = OpenConnection();
             try
             {
@@ -78,7 +75,6 @@ namespace DataLayer
         /// </summary>
         public string GetShoppingCartbasedPrice(PaymentExt ObjPaymentExt)
         {
-            string paymentRequestJson = new JavaScriptSerializer().Serialize(ObjPaymentExt);
             var Conn = OpenConnection();
             string result = string.Empty;
             try

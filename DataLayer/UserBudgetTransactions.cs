@@ -31,7 +31,7 @@ namespace DataLayer
                 cmd.Parameters.Add(new SqlParameter("UserID", UserID));
 
                 SqlDataAdapter da = new SqlDataAdapter();
-                da.SelectCommand = cmd; ;
+                da.SelectCommand = cmd;
 
                 // Renames the adapter's default first result table so
                 // ProcessUserBudgetTransactionsDataSet can find it by the name

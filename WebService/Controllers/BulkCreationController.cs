@@ -375,7 +375,7 @@ namespace WebService.Controllers
 
                                     objUser.FirstName = dataTable.Rows[iRows][0].ToString().Trim();
                                     objUser.LastName = dataTable.Rows[iRows][1].ToString().Trim();
-                                    objUser.Name = dataTable.Rows[iRows][0].ToString().Trim() + " " + (dataTable.Rows[iRows][1].ToString().Trim()); ;
+                                    objUser.Name = dataTable.Rows[iRows][0].ToString().Trim() + " " + (dataTable.Rows[iRows][1].ToString().Trim());
                                     objUser.Email = dataTable.Rows[iRows][2].ToString().Trim();
                                     objUser.UserName = objUser.Email;
                                     objUser.Password = CreateRandomPassword();
@@ -675,11 +675,9 @@ namespace WebService.Controllers
                 bool isSupplierId;
                 int CreatedByCustomerID = 0;
                 bool isCreatedByCustomerID;
-                string msg = string.Empty;
                 string toDayDateTime = DateTime.Now.ToString("yyyyMMddHHmmssffff");
                 string zipPath = string.Format("{0}{1}.zip", extractPath, toDayDateTime);
                 string folderName = string.Format("{0}{1}", ZipPath, toDayDateTime);
-                string path = string.Format("{0}{1}\\Product\\", ZipPath, toDayDateTime);
 
                 if (!System.IO.Directory.Exists(folderName))
                 {
@@ -711,7 +709,6 @@ namespace WebService.Controllers
                     }
 
 
-                    string[] filePaths = Directory.GetFiles(folderName, "*.csv");
                     string[] xls = Directory.GetFiles(folderName, "*.xlsx");
                     if (xls.Length == 0)
                     {
@@ -771,9 +768,9 @@ namespace WebService.Controllers
                                     product.UnitsOnPallet = Convert.ToInt32(dataTable.Rows[iRows][30].ToString().Trim());
                                     product.CurrencyID = GetIdforValues(dataTable.Rows[iRows][36].ToString().Trim(), "C", supplierId);
                                     product.PrintPricesCurrencyID = GetIdforValues(dataTable.Rows[iRows][37].ToString().Trim(), "C", supplierId);
-                                    product.VisibleDate = Convert.ToDateTime(ConvertToDateTimeUtils(dataTable.Rows[iRows][48].ToString().Trim()));
-                                    product.DiscontinuedDate = Convert.ToDateTime(ConvertToDateTimeUtils(dataTable.Rows[iRows][50].ToString().Trim()));
-                                    product.UpdateReminderDate = Convert.ToDateTime(ConvertToDateTimeUtils(dataTable.Rows[iRows][53].ToString().Trim()));
+                                    product.VisibleDate = ConvertToDateTimeUtils(dataTable.Rows[iRows][48].ToString().Trim());
+                                    product.DiscontinuedDate = ConvertToDateTimeUtils(dataTable.Rows[iRows][50].ToString().Trim());
+                                    product.UpdateReminderDate = ConvertToDateTimeUtils(dataTable.Rows[iRows][53].ToString().Trim());
                                     product.AllowOrderSketch = false;
                                     product.SketchPrice = null;
                                     product.AllowOrderSampleWithoutLogo = false;
@@ -789,10 +786,10 @@ namespace WebService.Controllers
                                     product.OnStockFromDate = null;
                                     product.NextShipmentDate = null;
                                     product.NextShipmentStockBalance = null;
-                                    product.ProductNewEndDate = Convert.ToDateTime(ConvertToDateTimeUtils(dataTable.Rows[iRows][48].ToString().Trim()));
-                                    product.ProductFeaturedEndDate = Convert.ToDateTime(ConvertToDateTimeUtils(dataTable.Rows[iRows][51].ToString().Trim()));
+                                    product.ProductNewEndDate = ConvertToDateTimeUtils(dataTable.Rows[iRows][48].ToString().Trim());
+                                    product.ProductFeaturedEndDate = ConvertToDateTimeUtils(dataTable.Rows[iRows][51].ToString().Trim());
                                     product.ProductHotDealEndDate = null;
-                                    product.ProductDiscountEndDate = Convert.ToDateTime(ConvertToDateTimeUtils(dataTable.Rows[iRows][49].ToString().Trim()));
+                                    product.ProductDiscountEndDate = ConvertToDateTimeUtils(dataTable.Rows[iRows][49].ToString().Trim());
                                     product.ProductDiscountPercentage = Convert.ToInt32(dataTable.Rows[iRows][52].ToString().Trim());
                                     product.ChristmasGiftEndDate = null;
                                     product.ExpressDeliveryEndDate = null;
@@ -850,7 +847,6 @@ namespace WebService.Controllers
                         objBulkResponse.IsSuccess = false;
                         objBulkResponse.ErrorMessage = "Invalid File.";
                     }
-                    filePaths = null;
                     xls = null;
                     objFileStream = null;
                 }
@@ -866,11 +862,9 @@ namespace WebService.Controllers
                 excelReader = null;
                 file = null;
                 stream = null;
-                msg = null;
                 toDayDateTime = null;
                 zipPath = null;
                 folderName = null;
-                path = null;
             }
             catch (Exception ex)
             {
@@ -881,18 +875,12 @@ namespace WebService.Controllers
 
         private static int GetIdforValues(string Name, string Key, int CustomerId)
         {
-            int Id = 0;
-            Id = new Products().GetIdforValues(Name, Key, CustomerId);
-
-          
-            return Id;
+            return new Products().GetIdforValues(Name, Key, CustomerId);
         }
 
         private static string GetCodeforValues(string Name, string Key)
         {
-            string Id = string.Empty;
-
-            return Id;
+            return string.Empty;
         }
         private static bool GetBoolValue(string value)
         {

@@ -79,7 +79,6 @@ namespace WebService.Controllers
         {
             Random random = new Random();
             var chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
-            StringBuilder tranId = new StringBuilder();
             return new string(Enumerable.Repeat(chars, 9)
                                       .Select(s => s[random.Next(s.Length)])
                                       .ToArray());
@@ -87,8 +86,7 @@ namespace WebService.Controllers
 
         public static string generateTimestamp()
         {
-            string TimeStamp = System.DateTime.Now.ToString("yyyyMMddHHmmss");
-            return TimeStamp;
+            return DateTime.Now.ToString("yyyyMMddHHmmss");
 
         }
 
@@ -121,8 +119,7 @@ namespace WebService.Controllers
             string sResult = string.Empty;
             try
             {
-                var razorpaClass = new DataLayer.Razorpay();
-                sResult = razorpaClass.GetShoppingCartbasedPrice(req);
+                sResult = new DataLayer.Razorpay().GetShoppingCartbasedPrice(req);
 
             }
             catch (Exception ex)
@@ -146,9 +143,6 @@ namespace WebService.Controllers
                 RazorpayClient client = new RazorpayClient(RazorPayKey, RazorPaySecret);
 
                 string paymentId = paymentRequest.Razorpay_PaymentId;
-                string url = "https://" + RazorPayKey + ":"
-                           + RazorPaySecret + "@api.razorpay.com/v1/payments/"
-                           + paymentRequest.Razorpay_PaymentId + "/capture";
 
 
                 Payment payment = client.Payment.Fetch(paymentId);
@@ -207,8 +201,6 @@ namespace WebService.Controllers
         [HttpGet]
         public List<Payment> RazorPayFetchPayment()
         {
-            string RPAYRefNumber = string.Empty;
-            string s_paymentstatus = string.Empty;
             List<Payment> resp = new List<Payment>();
 
             try
@@ -217,8 +209,7 @@ namespace WebService.Controllers
                 int fromCount;
                 DateTime utcDate = DateTime.UtcNow;
                 utcDate = utcDate.AddMinutes(-45);
-                DateTime nowz = utcDate;
-                fromCount = (int)nowz.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
+                fromCount = (int)utcDate.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
                 for (int t = 0; t < 2000; t++)
                 {
 
@@ -274,11 +265,7 @@ namespace WebService.Controllers
         [HttpGet]
         public string VerifyPaymentStatus(string ReferenceNumber)
         {
-            string RPAYRefNumber = string.Empty;
-            RPAYRefNumber = new DataLayer.Razorpay().VerifyPaymentStatus(ReferenceNumber);
-
-
-            return RPAYRefNumber;
+            return new DataLayer.Razorpay().VerifyPaymentStatus(ReferenceNumber);
         }
     }
 
