@@ -29,11 +29,11 @@ namespace Tests
         public static int Customer(string name, string domain) =>
             Insert("INSERT INTO Customers (Name, CompanyName, DomainName) VALUES (@p0, @p0, @p1)", name, domain);
 
-        /// <summary>A user, written as the bulk user jobs write them.</summary>
+        /// <summary>A user, written through Users.createUser as the bulk user creation writes them.</summary>
         public static int User(int customerId, string userName, string email, string phone, int? supplierId = null) =>
             new DataLayer.Users().createUser(new Models.User { CustomerID = customerId, UserName = userName, Email = email, PhoneNumber = phone, SupplierID = supplierId });
 
-        /// <summary>A product, written as the bulk product job writes them.</summary>
+        /// <summary>A product, written through Products.createProduct as the bulk product creation writes them.</summary>
         public static int Product(int? brandId = null) =>
             new DataLayer.Products().createProduct(new Models.Product { ProductIdManual = Unique("P"), Brand = brandId, ProductBulkUploadID = 1 }).Value;
     }
