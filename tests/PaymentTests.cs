@@ -94,6 +94,7 @@ namespace Tests
             Assert.True(response.IsSuccess);
             Assert.Equal("captured", (string)new RazorpayClient("k", "s").Payment.Fetch(paymentId).Attributes["status"]);
             Assert.Equal("upi_" + paymentId, Db.Scalar("SELECT BankTransactionId FROM PaymentInformation WHERE ClientCode = @p0", orderId));
+            Assert.Equal(orderId, Db.Scalar("SELECT OrderId FROM PaymentInformation WHERE ClientCode = @p0", orderId));
             Assert.Equal("t", new PaymentController().VerifyPaymentStatus(orderId));
         }
 

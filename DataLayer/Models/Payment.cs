@@ -3,7 +3,6 @@ namespace Models
     public class PaymentExt
     {
         public string OrderIdBralaLin { get; set; }
-        public string OrderIdRewardKart { get; set; }
         public string PromoCode { get; set; }
         public string Ttype { get; set; }
         public string Prodid { get; set; }

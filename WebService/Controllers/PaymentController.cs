@@ -54,14 +54,14 @@ namespace WebService.Controllers
                     else
                     {
                         resp.IsSuccess = false;
-                        CommonUtils.Log4NetWriteInformation("PaymentController::PaymentInfoInsert::  --> : ReferenceNumber " + req.OrderIdRewardKart + "  _  Else condition Payment insert failed ", "PelviLinAPIRequestProcess");
+                        CommonUtils.Log4NetWriteInformation("PaymentController::PaymentInfoInsert::  --> : ReferenceNumber " + req.OrderIdBralaLin + "  _  Else condition Payment insert failed ", "PelviLinAPIRequestProcess");
 
                     }
                 }
                 else
                 {
                     resp.ErrorMessage = "Error in Application. Please contact Administrator";
-                    CommonUtils.Log4NetWriteInformation("PaymentController::PaymentInfoInsert::  --> : ReferenceNumber " + req.OrderIdRewardKart + "  _ Obje else condition Error in Application. Please contact Administrator", "PelviLinAPIRequestProcess");
+                    CommonUtils.Log4NetWriteInformation("PaymentController::PaymentInfoInsert::  --> : ReferenceNumber " + req.OrderIdBralaLin + "  _ Obje else condition Error in Application. Please contact Administrator", "PelviLinAPIRequestProcess");
 
                 }
             }
@@ -174,7 +174,7 @@ namespace WebService.Controllers
                         }
                         requestPayment.BankName = "Razorpay";
                         requestPayment.Surcharge = 0;
-                        requestPayment.OrderIdRewardKart = paymentRequest.OrderId;
+                        requestPayment.OrderIdBralaLin = paymentRequest.OrderId;
                         requestPayment.Txnid = paymentCaptured.Attributes["card_id"];
                         requestPayment.F_Code = "t";
                         requestPayment.AtomTxnId = paymentCaptured.Attributes["id"];
